@@ -4,7 +4,7 @@ using Microsoft.Office.Interop.Word;
 
 namespace DallaZa
 {
-    public class MSWordClass
+    public class MSWordClass : MSWordVBMethods
     {
         public void PasteLogo(ref Application AppObject, string sLogo, int nHorizontalPos, int nVerticalPos, double dbAdjustX, double dbAdjustY, bool bDiffFirstPage)
         {

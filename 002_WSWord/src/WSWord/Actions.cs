@@ -10,6 +10,7 @@ using System.Windows.Forms;
 using DallaZa;
 using System.Drawing;
 using Application = Microsoft.Office.Interop.Word.Application;
+using LOGOWIZDATA = WSWord.WSWord.LOGOWIZDATA;
 
 namespace WSWord
 {

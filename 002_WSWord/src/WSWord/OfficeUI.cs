@@ -127,6 +127,71 @@ namespace WSWord
             }
         }
         
+        /// <summary>
+        ///     Creates the WinSearch toolbar with its Win&Search drop-down, and the Win&Search menu,
+        ///     and hands each button's Click to its Actions handler.
+        /// </summary>
+        public static void CreateTBar(Application curApp)
+        {
+            try
+            {
+                cbWSMainToolBar = curApp.CommandBars.Add(WSMiscConst.AppName, MsoBarPosition.msoBarTop, false, true);
+
+                cbpToolBarWinSearchPopup = (CommandBarPopup)cbWSMainToolBar.Controls.Add(MsoControlType.msoControlPopup, Missing.Value, Missing.Value, Missing.Value, true);
+                cbpToolBarWinSearchPopup.Caption = sWinSearchCaption;
+                cbpToolBarWinSearchPopup.TooltipText = sWinSearchToolTip;
+
+                CommandBarControls cDropDown = cbpToolBarWinSearchPopup.Controls;
+                cbbDropDownProcessDoc = AddButton(cDropDown, sProcessDocCaption, sProcessDocToolTip, nProcessDocFaceID, MsoButtonStyle.msoButtonIconAndCaption, Actions.ProcessDocument);
+                cbbDropDownAttchToDBRecord = AddButton(cDropDown, sAddAttchToDBRecordCaption, sAddAttchToDBRecordToolTip, nAddAttchToDBRecordFaceID, MsoButtonStyle.msoButtonIconAndCaption, Actions.AddAttchmentsClicked);
+                cbbDropDownDuplicateDoc = AddButton(cDropDown, sDuplicateDocCaption, sDuplicateDocToolTip, nDuplicateDocFaceID, MsoButtonStyle.msoButtonIconAndCaption, Actions.DuplicateDocClicked);
+                cbbDropDownUpdateAddress = AddButton(cDropDown, sUpdateAddressCaption, sUpdateAddressToolTip, nUpdateAddressFaceID, MsoButtonStyle.msoButtonIconAndCaption, Actions.UpdateAddressClicked);
+                cbbDropDownSelectLogos = AddButton(cDropDown, sPasteLogoCaption, sPasteLogoToolTip, nPasteLogoFaceID, MsoButtonStyle.msoButtonIconAndCaption, Actions.PasteLogoClicked);
+                cbbDropDownPasteLastLogo = AddButton(cDropDown, sPasteLastLogoCaption, sPasteLastLogoToolTip, nPasteLastLogoFaceID, MsoButtonStyle.msoButtonIconAndCaption, Actions.PasteLastLogoClicked);
+                cbbDropDownProcessingOptions = AddButton(cDropDown, sProcessingOptionsCaption, sProcessingOptionsToolTip, nProcessingOptionsFaceID, MsoButtonStyle.msoButtonIconAndCaption, Actions.ProcessingOptionsClicked);
+                cbbDropDownAboutBox = AddButton(cDropDown, sAboutBoxCaption, sAboutBoxToolTip, nAboutBoxFaceID, MsoButtonStyle.msoButtonIconAndCaption, Actions.AboutClicked);
+
+                CommandBarControls cToolBar = cbWSMainToolBar.Controls;
+                cbbToolBarProcessDoc = AddButton(cToolBar, sProcessDocCaption, sProcessDocToolTip, nProcessDocFaceID, MsoButtonStyle.msoButtonIcon, Actions.ProcessDocument);
+                cbbToolBarAttchToDBRecord = AddButton(cToolBar, sAddAttchToDBRecordCaption, sAddAttchToDBRecordToolTip, nAddAttchToDBRecordFaceID, MsoButtonStyle.msoButtonIcon, Actions.AddAttchmentsClicked);
+                cbbToolBarDuplicateDoc = AddButton(cToolBar, sDuplicateDocCaption, sDuplicateDocToolTip, nDuplicateDocFaceID, MsoButtonStyle.msoButtonIcon, Actions.DuplicateDocClicked);
+                cbbToolBarUpdateAddress = AddButton(cToolBar, sUpdateAddressCaption, sUpdateAddressToolTip, nUpdateAddressFaceID, MsoButtonStyle.msoButtonIcon, Actions.UpdateAddressClicked);
+                cbbToolBarSelectLogo = AddButton(cToolBar, sPasteLogoCaption, sPasteLogoToolTip, nPasteLogoFaceID, MsoButtonStyle.msoButtonIcon, Actions.PasteLogoClicked);
+                cbbToolBarLastLogo = AddButton(cToolBar, sPasteLastLogoCaption, sPasteLastLogoToolTip, nPasteLastLogoFaceID, MsoButtonStyle.msoButtonIcon, Actions.PasteLastLogoClicked);
+                cbbToolBarLogoSetup = AddButton(cToolBar, sLogoSetupCaption, sLogoSetupToolTip, nLogoSetupFaceID, MsoButtonStyle.msoButtonIcon, Actions.LogoSetupClicked);
+                cbbToolBarProcessingOptions = AddButton(cToolBar, sProcessingOptionsCaption, sProcessingOptionsToolTip, nProcessingOptionsFaceID, MsoButtonStyle.msoButtonIcon, Actions.ProcessingOptionsClicked);
+                cbbToolBarAboutBox = AddButton(cToolBar, sAboutBoxCaption, sAboutBoxToolTip, nAboutBoxFaceID, MsoButtonStyle.msoButtonIcon, Actions.AboutClicked);
+                cbWSMainToolBar.Visible = true;
+
+                cbpMenuWinSearchPopup = (CommandBarPopup)curApp.CommandBars["Menu Bar"].Controls.Add(MsoControlType.msoControlPopup, Missing.Value, Missing.Value, Missing.Value, true);
+                cbpMenuWinSearchPopup.Caption = sWinSearchCaption;
+                cbpMenuWinSearchPopup.TooltipText = sWinSearchToolTip;
+
+                CommandBarControls cMenu = cbpMenuWinSearchPopup.Controls;
+                cbbMenuProcessDoc = AddButton(cMenu, sProcessDocCaption, sProcessDocToolTip, nProcessDocFaceID, MsoButtonStyle.msoButtonIconAndCaption, Actions.ProcessDocument);
+                cbbMenuAddAttchToDBRecord = AddButton(cMenu, sAddAttchToDBRecordCaption, sAddAttchToDBRecordToolTip, nAddAttchToDBRecordFaceID, MsoButtonStyle.msoButtonIconAndCaption, Actions.AddAttchmentsClicked);
+                cbbMenuDuplicateDoc = AddButton(cMenu, sDuplicateDocCaption, sDuplicateDocToolTip, nDuplicateDocFaceID, MsoButtonStyle.msoButtonIconAndCaption, Actions.DuplicateDocClicked);
+                cbbMenuUpdateAddress = AddButton(cMenu, sUpdateAddressCaption, sUpdateAddressToolTip, nUpdateAddressFaceID, MsoButtonStyle.msoButtonIconAndCaption, Actions.UpdateAddressClicked);
+                cbbMenuProcessingOptions = AddButton(cMenu, sProcessingOptionsCaption, sProcessingOptionsToolTip, nProcessingOptionsFaceID, MsoButtonStyle.msoButtonIconAndCaption, Actions.ProcessingOptionsClicked);
+                cbbMenuAboutBox = AddButton(cMenu, sAboutBoxCaption, sAboutBoxToolTip, nAboutBoxFaceID, MsoButtonStyle.msoButtonIconAndCaption, Actions.AboutClicked);
+            }
+            catch (System.Exception exc)
+            {
+                WSErrLog.ExceptionHandler(exc);
+            }
+        }
+
+        private static CommandBarButton AddButton(CommandBarControls cControls, string sCaption, string sToolTip, int nFaceID, MsoButtonStyle nStyle, ClickEventDelegate fnClick)
+        {
+            CommandBarButton cbb = (CommandBarButton)cControls.Add(MsoControlType.msoControlButton, Missing.Value, Missing.Value, Missing.Value, true);
+            cbb.Caption = sCaption;
+            cbb.TooltipText = sToolTip;
+            cbb.FaceId = nFaceID;
+            cbb.Style = nStyle;
+            cbb.Click += new _CommandBarButtonEvents_ClickEventHandler(fnClick);
+            return cbb;
+        }
+
 		public static void DeleteMenu(Application curApp)
 		{
             try

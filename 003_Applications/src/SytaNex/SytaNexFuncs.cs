@@ -569,6 +569,129 @@ namespace SytaNex
 		// dictionary this constant must be adjusted accordingly.
 		public const int TableCount        = ncEMAILADDRESSES + 1;
 
+		// Table layout codes for WSTables; each layout is a distinct key.
+		public const int INST_STATES                 = 1;
+		public const int INST_TITLES                 = 2;
+		public const int INST_DEGREES                = 3;
+		public const int INST_KEYDICT                = 4;
+		public const int INST_APPTSTATUSES           = 5;
+		public const int INST_COMSTATUS              = 6;
+		public const int INST_COMTYPE                = 7;
+		public const int INST_COMCLASS               = 8;
+		public const int INST_COMLEVEL               = 9;
+		public const int INST_SCHOOLS                = 10;
+		public const int INST_USERMASTER             = 11;
+		public const int INST_APPSTATUSES            = 12;
+		public const int INST_ORDSTCAT               = 13;
+		public const int INST_SICCODES               = 14;
+		public const int INST_REFSRC                 = 15;
+		public const int INST_PERSONS                = 16;
+		public const int INST_PERSONSINORDER         = 17;
+		public const int INST_CANDIDATES             = 18;
+		public const int INST_APPLICATIONS           = 19;
+		public const int INST_CONTRACTS              = 20;
+		public const int INST_PERSON                 = 21;
+		public const int INST_SL_PERSON              = 22;
+		public const int INST_SL_COMPANY             = 23;
+		public const int INST_PERMAPP                = 24;
+		public const int INST_CONTRACT               = 25;
+		public const int INST_COMPANIES              = 26;
+		public const int INST_COMPARENTS             = 27;
+		public const int INST_COMDIVISIONS           = 28;
+		public const int INST_COMREGIONS             = 29;
+		public const int INST_COMOFFICES             = 30;
+		public const int INST_COMPANY                = 31;
+		public const int INST_COMPARENT              = 32;
+		public const int INST_COMDIVISION            = 33;
+		public const int INST_COMREGION              = 34;
+		public const int INST_COMOFFICE              = 35;
+		public const int INST_ORDERS                 = 36;
+		public const int INST_VORDERSLOV             = 37;
+		public const int INST_ORDER                  = 38;
+		public const int INST_JOBS                   = 39;
+		public const int INST_SEARCHES               = 40;
+		public const int INST_SEARCH                 = 41;
+		public const int INST_AREACODE               = 42;
+		public const int INST_EDUCATION              = 43;
+		public const int INST_DFLTKWUSAGE            = 44;
+		public const int INST_DFLTPERDATA            = 45;
+		public const int INST_DFLTPLACETERMDATA      = 46;
+		public const int INST_DFLTCOMDATA            = 47;
+		public const int INST_DFLTORDDATA            = 48;
+		public const int INST_DFLTSYSSETTINGS        = 49;
+		public const int INST_KW                     = 50;
+		public const int INST_RESTEXT                = 51;
+		public const int INST_STOPDICT               = 52;
+		public const int INST_PLCLISTPER             = 53;
+		public const int INST_PLCLISTCOM             = 54;
+		public const int INST_PLCLISTORD             = 55;
+		public const int INST_USER                   = 56;
+		public const int INST_IMPFILES               = 57;
+		public const int INST_IMPFILE                = 58;
+		public const int INST_REPORT                 = 59;
+		public const int INST_DFLTCOLOR              = 60;
+		public const int INST_JCCONFIG               = 61;
+		public const int INST_QBEORDER               = 62;
+		public const int INST_QBECOMPANY             = 63;
+		public const int INST_QBEPERSON              = 64;
+		public const int INST_RPTCONFIG              = 65;
+		public const int INST_SL_ORDERS              = 66;
+		public const int INST_DFLTCANDMERGE          = 67;
+		public const int INST_DFLTWINRUN             = 68;
+		public const int INST_DFLTWRNFILESTORE       = 69;
+		public const int INST_DFLTRPTTITLES          = 70;
+		public const int INST_ACTCODES               = 71;
+		public const int INST_ACTIVITIES             = 72;
+		public const int INST_PLCLISTACT             = 73;
+		public const int INST_COMLISTACT             = 74;
+		public const int INST_ORDLISTACT             = 75;
+		public const int INST_ACTSTD                 = 76;
+		public const int INST_SL_ACTIVITY            = 77;
+		public const int INST_COSTCAT                = 78;
+		public const int INST_COUNTRY                = 79;
+		public const int INST_COUNTRYBIO             = 80;
+		public const int INST_RACECODE               = 81;
+		public const int INST_MARITALSTATUS          = 82;
+		public const int INST_EEOCODE                = 83;
+		public const int INST_EEOGROUP               = 84;
+		public const int INST_EEOCAT                 = 85;
+		public const int INST_PERTYPE                = 86;
+		public const int INST_PERCLASS               = 87;
+		public const int INST_EMPLOYEES              = 88;
+		public const int INST_CONTACTS               = 89;
+		public const int INST_EMPLOYEE               = 90;
+		public const int INST_EMPLOYEESLOV           = 91;
+		public const int INST_CONTACT                = 92;
+		public const int INST_EMPLOYEECFG            = 93;
+		public const int INST_CONTACTCFG             = 94;
+		public const int INST_ORDTYPE                = 95;
+		public const int INST_ORDCLASS               = 96;
+		public const int INST_MAJOR                  = 97;
+		public const int INST_DEGLVL                 = 98;
+		public const int INST_ACTLIST                = 99;
+		public const int INST_ACTLISTMT              = 100;
+		public const int INST_DFLTPHONE              = 101;
+		public const int INST_UDFCONTROL             = 102;
+		public const int INST_UDFDATA                = 103;
+		public const int INST_UDFLOVTABLES           = 104;
+		public const int INST_PAYTYPE                = 105;
+		public const int INST_CITIZENSHIP            = 106;
+		public const int INST_PERKEYDICT             = 107;
+		public const int INST_PHONES                 = 108;
+		public const int INST_WSJCATEGORY            = 109;
+		public const int INST_WSJLOCATION            = 110;
+		public const int INST_WSJCBBILLINFO          = 111;
+		public const int INST_WSJCBFLOVTABLES        = 112;
+		public const int INST_DATABASEMASTER         = 113;
+		public const int INST_SAVEDQUERIES           = 114;
+		public const int INST_PAYPERIOD              = 115;
+		public const int INST_BOCLASS                = 116;
+		public const int INST_JOBCOST                = 117;
+		public const int INST_ORDBILLINFO            = 118;
+		public const int INST_SAVEDLISTMASTER        = 119;
+		public const int INST_SAVEDLISTLINKS         = 120;
+		public const int INST_EMAILADDRESSES         = 121;
+
 		private WSInst() {}	// A non-instantiable class.
 	}
 	#endregion // class WSInst
@@ -589,6 +712,9 @@ namespace SytaNex
 		public const string PrimaryEmailLabel = "Primary";
 
 		private EmailTypes() {}	// A non-instantiable class.
+
+		public enum Type { Work = Standard }
+		public enum BulkEmailRestrict { None = 0 }
 
 		/// <summary>
 		/// Given an e-mail address type code, returns a type label.
@@ -628,6 +754,8 @@ namespace SytaNex
 		public const string PrimaryVoiceLabel = "Primary Voice";
 
 		private PhoneNumberTypes() {}	// A non-instantiable class.
+
+		public enum PhoneNumberType { Voice = PrimaryVoice }
 
 		/// <summary>
 		/// Given a phone number type code, returns a phone number type label.

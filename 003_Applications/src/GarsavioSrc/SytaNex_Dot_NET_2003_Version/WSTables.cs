@@ -17,6 +17,14 @@ namespace SytaNex
         private static string _LastUserName = null;
 
         /// <summary>
+        /// Table layouts named by the callers of TableName.
+        /// </summary>
+        public enum Table
+        {
+            EMAILS = WSInst.INST_EMAILADDRESSES
+        }
+
+        /// <summary>
         /// We make this a static non creatable singleton.
         /// </summary>
         private WSTables()

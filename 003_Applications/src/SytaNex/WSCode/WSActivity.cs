@@ -154,6 +154,30 @@ namespace SytaNex
       SetupCurrentUserLinkAndActCodeUsers();
     }
 
+    /// <summary>
+    /// SetupNotifyAndAlarmDateTimes()
+    /// The alarm falls the alarm lead time (in its units) before the appointment; without an alarm
+    /// there is none. Notification falls at the alarm, or at the appointment when there is no alarm.
+    /// </summary>
+    private void SetupNotifyAndAlarmDateTimes()
+    {
+      DateTime start = WSDateTime.CombineDateTime(_ApptDate, _ApptStart);
+      _AlarmDateTime = WSDateTime.WSNull;
+      _NotifyDateTime = start;
+      if (!_AlarmSet || _AlarmLeadTime <= 0) return;
+
+      switch (_AlarmLeadTimeUnits)
+      {
+        case WSTimeUnitLabels.Hours:  _AlarmDateTime = start.AddHours(-_AlarmLeadTime); break;
+        case WSTimeUnitLabels.Days:   _AlarmDateTime = start.AddDays(-_AlarmLeadTime); break;
+        case WSTimeUnitLabels.Weeks:  _AlarmDateTime = start.AddDays(-7 * _AlarmLeadTime); break;
+        case WSTimeUnitLabels.Months: _AlarmDateTime = start.AddMonths(-_AlarmLeadTime); break;
+        case WSTimeUnitLabels.Years:  _AlarmDateTime = start.AddYears(-_AlarmLeadTime); break;
+        default:                      _AlarmDateTime = start.AddMinutes(-_AlarmLeadTime); break;
+      }
+      _NotifyDateTime = _AlarmDateTime;
+    }
+
     private int ParseActNotifyEmailAddressesToListList()
     {
       int x=0;
