@@ -158,7 +158,7 @@ namespace PrineVio
 					// Now check to see if there are trailing characters left in the input
 					// string, and skim them off along with anything before them
 					I = SB_String.ToString().IndexOf(TrailChars);
-					if(I >= 0)
+					if(I >= 0 && SB_Result.Length == MaxLen)
 						SB_String.Remove(0, TrailChars.Length + I);
 				}
 
@@ -321,7 +321,7 @@ namespace PrineVio
 					// A special case where the phone number originates from Maximizer
 					// and passes in an overriding format.
 					ParseAndRemoveComponent(ref TSB_String, ref STR_AreaCode, ".", ".", string.Empty, _AreaCodeLen);
-					ParseAndRemoveComponent(ref TSB_String, ref STR_LocalNumber, ".", ".", string.Empty, _PrefixLen);
+					ParseAndRemoveComponent(ref TSB_String, ref STR_LocalNumber, ".", string.Empty, ".", _LocNumLen);
 				}
 				else
 				{

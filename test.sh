@@ -1,0 +1,8 @@
+#!/bin/sh
+# Builds everything, then runs the tests under Mono (in Xvfb when there is no display).
+set -e
+cd "$(dirname "$0")"
+./build.sh
+packages=$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')
+set -- mono "$packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" tests/bin/Debug/net48/Tests.dll "$@"
+if [ -n "$DISPLAY" ]; then "$@"; else xvfb-run -a "$@"; fi
