@@ -2,4 +2,5 @@
 # Builds everything: the .NET parts (for .NET Framework 4.8, through the dotnet SDK) and the stand-ins in stubs/.
 set -e
 cd "$(dirname "$0")"
-dotnet build tests/Tests.csproj -nologo -clp:ErrorsOnly
+make -s -C stubs/native
+dotnet build tests/Tests.csproj -nologo -v q -clp:ErrorsOnly

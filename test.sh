@@ -4,5 +4,5 @@ set -e
 cd "$(dirname "$0")"
 ./build.sh
 packages=$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')
-set -- mono "$packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" tests/bin/Debug/net48/Tests.dll "$@"
+set -- mono "$packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" tests/bin/Debug/net48/Tests.dll -noshadow "$@"
 if [ -n "$DISPLAY" ]; then "$@"; else xvfb-run -a "$@"; fi

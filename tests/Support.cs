@@ -1,0 +1,93 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Microsoft.Office.Core;
+using Microsoft.Office.Interop.Word;
+using Application = Microsoft.Office.Interop.Word.Application;
+
+// The stand-ins' settings and reports, and the Word stand-in with a document open.
+static class Stubs
+{
+    public const string Login = "127.0.0.1,14330;WinSearch;JSMITH;secret";
+
+    // runs the action with the native stand-ins reporting to a fresh log; returns the calls they reported
+    public static string[] Calls(Action action)
+    {
+        string log = Path.GetTempFileName();
+        Environment.SetEnvironmentVariable("WS_STUB_LOG", log);
+        try { action(); }
+        finally { Environment.SetEnvironmentVariable("WS_STUB_LOG", null); }
+        string[] calls = File.ReadAllLines(log);
+        File.Delete(log);
+        return calls;
+    }
+
+    public static void Set(string name, string value)
+    {
+        Environment.SetEnvironmentVariable(name, value);
+    }
+
+    public static Application Word(string extension = ".docx", string version = "16.0")
+    {
+        Application app = new Application(version) { Visible = true };
+        if (extension != null)
+        {
+            string doc = Path.Combine(Path.GetTempPath(), "resume" + extension);
+            File.WriteAllText(doc, "");
+            app.Documents.Add(new Document(doc));
+        }
+        return app;
+    }
+
+    public static CommandBarButton ButtonOf(Application app)
+    {
+        return new CommandBarButton { Application = app };
+    }
+}
+
+// Answers the dialogs an action opens, in order, and tells what each showed.
+static class Dialogs
+{
+    public static List<string> Answer(Action action, params Action<Form>[] handlers)
+    {
+        List<string> shown = new List<string>();
+        Queue<Action<Form>> queue = new Queue<Action<Form>>(handlers);
+        HashSet<Form> handled = new HashSet<Form>();
+        Timer timer = new Timer { Interval = 50 };
+        timer.Tick += (s, e) =>
+        {
+            Form top = System.Windows.Forms.Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && !handled.Contains(f));
+            if (top == null || queue.Count == 0)
+                return;
+            handled.Add(top);
+            FieldInfo text = top.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+            shown.Add(top.Text + (text == null ? "" : ": " + text.GetValue(top)));
+            queue.Dequeue()(top);
+        };
+        timer.Start();
+        try { action(); }
+        finally { timer.Dispose(); }
+        return shown;
+    }
+
+    public static Action<Form> Click(string button)
+    {
+        return form => Find<Button>(form, b => b.Text.Replace("&", "") == button).PerformClick();
+    }
+
+    public static T Find<T>(Control parent, Func<T, bool> match) where T : Control
+    {
+        foreach (Control c in parent.Controls)
+        {
+            if (c is T && match((T)c))
+                return (T)c;
+            T inner = Find(c, match);
+            if (inner != null)
+                return inner;
+        }
+        return null;
+    }
+}
