@@ -3,4 +3,5 @@
 set -e
 cd "$(dirname "$0")"
 make -s -C stubs/native
+dotnet build stubs/SqlServer/SqlServer.csproj -nologo -v q -clp:ErrorsOnly
 dotnet build tests/Tests.csproj -nologo -v q -clp:ErrorsOnly

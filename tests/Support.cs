@@ -11,7 +11,14 @@ using Application = Microsoft.Office.Interop.Word.Application;
 // The stand-ins' settings and reports, and the Word stand-in with a document open.
 static class Stubs
 {
-    public const string Login = "127.0.0.1,14330;WinSearch;JSMITH;secret";
+    public static readonly string Server = "127.0.0.1," + (Environment.GetEnvironmentVariable("WS_SQL_PORT") ?? "14330");
+    public static readonly string Login = Server + ";WinSearch;JSMITH;secret";
+
+    // the WinSearch login the WSSec stand-in answers; null: nobody is logged in
+    public static void LoginAs(string user)
+    {
+        Set("WS_LOGIN", user == null ? null : Server + ";WinSearch;" + user + ";secret");
+    }
 
     // runs the action with the native stand-ins reporting to a fresh log; returns the calls they reported
     public static string[] Calls(Action action)
@@ -45,6 +52,23 @@ static class Stubs
     public static CommandBarButton ButtonOf(Application app)
     {
         return new CommandBarButton { Application = app };
+    }
+}
+
+// The SQL Server stand-in's database, reached as JSMITH.
+static class Db
+{
+    public static readonly string Conn = "Data Source=" + Stubs.Server + ";Initial Catalog=WinSearch;User ID=JSMITH;Password=secret";
+
+    public static void Exec(params string[] statements)
+    {
+        foreach (string sql in statements)
+            SytaNex.SqlHelper.ExecuteNonQuery(Conn, System.Data.CommandType.Text, sql);
+    }
+
+    public static object Scalar(string sql)
+    {
+        return SytaNex.SqlHelper.ExecuteScalar(Conn, System.Data.CommandType.Text, sql);
     }
 }
 

@@ -417,7 +417,7 @@ namespace PrineVio
 				if(rdr != null)
 					rdr.Close();
 				rdr = SqlHelper.ExecuteReader(connString, CommandType.Text, TSB_SQL.ToString());
-				if(!rdr.HasRows)
+				if(!rdr.Read())
 				{
 					rdr.Close();
 					rdr = null;
