@@ -79,17 +79,19 @@ static class Dialogs
     {
         List<string> shown = new List<string>();
         Queue<Action<Form>> queue = new Queue<Action<Form>>(handlers);
-        HashSet<Form> handled = new HashSet<Form>();
+        Form last = null;
         Timer timer = new Timer { Interval = 50 };
         timer.Tick += (s, e) =>
         {
-            Form top = System.Windows.Forms.Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && !handled.Contains(f));
-            if (top == null || queue.Count == 0)
+            // the dialog on top, unless it is the one just answered
+            Form top = System.Windows.Forms.Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible);
+            if (top == null || top == last || queue.Count == 0)
                 return;
-            handled.Add(top);
+            last = top;
             FieldInfo text = top.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
             shown.Add(top.Text + (text == null ? "" : ": " + text.GetValue(top)));
-            queue.Dequeue()(top);
+            Action<Form> handler = queue.Dequeue();
+            top.BeginInvoke((Action)(() => handler(top)));   // outside the tick, so that a dialog it opens is answered too
         };
         timer.Start();
         try { action(); }
