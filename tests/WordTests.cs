@@ -238,6 +238,7 @@ public class LogoTests : IDisposable
         Assert.Equal(new[] { "Select Logo", "WinSearch: Select a logo before continuing." }, Dialogs.Answer(() => host.Click("Select Logo"),
             Dialogs.Click("OK"), Dialogs.Click("OK")));
         Dialogs.Answer(() => host.Click("Select Logo"), Logos.Choose("JSMITH", "Small", listed), Logos.Position("Right", "Bottom", "Cancel"));
+        Assert.Contains("WSWord.RunLogoWizard", Stubs.Calls(() => Dialogs.Answer(() => host.Click("Select Logo"), Dialogs.Click("Setup..."))));
         Assert.Equal("", Logos.Header(host.Word));
         Assert.Equal(0, Db.Scalar("SELECT COUNT(*) FROM DFLTLASTLOGO"));
 
