@@ -270,6 +270,7 @@ public class MSWordClassTests
         File.WriteAllBytes(picture, Logos.Picture());
         new MSWordClass().PasteLogo(ref word, picture, h, v, scale, scale, firstPage);
         Assert.Equal(WdSeekView.wdSeekMainDocument, word.ActiveWindow.View.SeekView);
+        Assert.Empty(word.ActiveDocument.Shapes.Items);
         return Logos.Header(word);
     }
 

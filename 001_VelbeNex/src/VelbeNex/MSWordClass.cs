@@ -162,6 +162,7 @@ namespace DallaZa
                     wdShape.Top = iTop;
                     wdShape.Width = nPictureWidth;
                     wdShape.Height = nPictureHeight;
+                    wdShape0.Delete();
                 }
                 else
                 {
