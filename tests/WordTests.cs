@@ -268,8 +268,10 @@ public class MSWordClassTests
         Application word = Stubs.Word(extension, version);
         string picture = Path.Combine(Path.GetTempPath(), "logo.png");
         File.WriteAllBytes(picture, Logos.Picture());
+        word.ActiveDocument.Header.Text = "Acme Staffing";
         new MSWordClass().PasteLogo(ref word, picture, h, v, scale, scale, firstPage);
         Assert.Equal(WdSeekView.wdSeekMainDocument, word.ActiveWindow.View.SeekView);
+        Assert.Equal("Acme Staffing", word.ActiveDocument.Header.Text);
         Assert.Empty(word.ActiveDocument.Shapes.Items);
         return Logos.Header(word);
     }

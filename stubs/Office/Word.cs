@@ -86,13 +86,19 @@ namespace Microsoft.Office.Interop.Word
         public int DifferentFirstPageHeaderFooter;
     }
 
+    // a range over the header's text: the whole of it until collapsed
     public class Range
     {
+        internal HeaderFooter Owner;
+        internal bool Collapsed;
+
+        public void Collapse(ref object Direction) { Collapsed = true; }
     }
 
     public class HeaderFooter
     {
-        public Range Range = new Range();
+        public string Text = "";
+        public Range Range { get { return new Range { Owner = this }; } }
         public Shapes Shapes = new Shapes();
     }
 
@@ -170,8 +176,11 @@ namespace Microsoft.Office.Interop.Word
 
         internal InlineShapes(Shapes shapes) { _shapes = shapes; }
 
+        // as in Word, a picture added over a range that is not collapsed replaces the range's text
         public InlineShape AddPicture(string FileName, object LinkToFile, object SaveWithDocument, ref object Range)
         {
+            if (!((Range)Range).Collapsed)
+                ((Range)Range).Owner.Text = "";
             return new InlineShape(_shapes, new Shape(FileName));
         }
     }

@@ -154,6 +154,7 @@ namespace DallaZa
                 if (GetDocumentVersion(ref AppObject) >= 12)
                 {
                     object objRange = AppObject.Selection.HeaderFooter.Range;
+                    ((Range)objRange).Collapse(ref oMissing);
 
                     oPict = AppObject.Selection.InlineShapes.AddPicture(sLogo, false, true, ref objRange);
                     objRange = (Range)objRange;
