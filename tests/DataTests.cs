@@ -76,12 +76,16 @@ public class WSSettingsTests : DataTestBase
     {
         Db.Exec("DELETE FROM WSSETTINGS");
         WSSettings.InitializeSettings();
-        Db.Exec("INSERT INTO WSSETTINGS (KEYNAME, USERNAME, STRINGVALUE) VALUES ('OLCONTACTSYNCHENABLED', 'JSMITH', 'True')");
+        Db.Exec("INSERT INTO WSSETTINGS (KEYNAME, USERNAME, STRINGVALUE) VALUES ('OLCONTACTSYNCHENABLED', 'JSMITH', 'True')",
+            "INSERT INTO WSSETTINGS (KEYNAME, USERNAME, STRINGVALUE) VALUES ('OLCONTACTEXPORTENABLED', 'SYSADM', 'True')");
         Assert.False(WSSettings.GetBooleanValue(WSSettings.Labels.olContactsSynchEnabled));
 
         Hashtable settings = (Hashtable)typeof(WSSettings).GetField("_Settings", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
         ((WSSettings.setting)settings["OLCONTACTSYNCHENABLED"]).LastRefreshDateTime = DateTime.Now.AddSeconds(-61);
         Assert.True(WSSettings.GetBooleanValue(WSSettings.Labels.olContactsSynchEnabled));
+        // an explicit user choice: the system default is not taken on refresh either
+        ((WSSettings.setting)settings["OLCONTACTEXPORTENABLED"]).LastRefreshDateTime = DateTime.Now.AddSeconds(-61);
+        Assert.False(WSSettings.GetBooleanValue(WSSettings.Labels.olContactsExportEnabled));
     }
 
     [Fact]
@@ -150,6 +154,8 @@ public class WSSqlFuncsTests : DataTestBase
         Assert.Equal("COST=@COST", set.ToString());
         string[] names = null;
         Assert.Equal(3, WSSqlFuncs.SplitSqlColumnNames("A,B,C", ref names));
+        Assert.Equal(3, WSSqlFuncs.SplitSqlColumnNames("A, B, C", ref names));
+        Assert.Equal(new[] { "A", "B", "C" }, names);
 
         Db.Exec("DELETE FROM USERS", "INSERT INTO USERS (USERNAME) VALUES ('JSMITH')");
         SqlException dup = Assert.Throws<SqlException>(() => Db.Exec("INSERT INTO USERS (USERNAME) VALUES ('JSMITH')"));
@@ -256,7 +262,9 @@ public class EmailAddressTests : DataTestBase
         Assert.False(EmailAddresses.InitSqlDataReader(ref rdr, 8, "$CNT$", conn));
 
         // the same record keeps its address; another record's address is refused; a new address is written
+        a.Description = "home";
         Assert.Equal((int)ErrorCode.SUCCESS, EmailAddresses.UpdateInDatabase(ref a, conn));
+        Assert.Equal("home", Db.Scalar("SELECT DESCRIPTION FROM EMAILADDRESSES WHERE REPLICID = 31"));
         b.EmailAddress = "jsmith@example.com";
         Assert.Equal((int)ErrorCode.PRIMARY_KEY_VIOLATION, EmailAddresses.UpdateInDatabase(ref b, conn));
         b.EmailAddress = "j.smith@example.com";
@@ -385,6 +393,9 @@ public class LovTests : DataTestBase
     {
         Db.Exec("DELETE FROM HONORIFICS", "INSERT INTO HONORIFICS (VAL, VAL_DESC) VALUES ('Dr.', 'Dr.')",
             "INSERT INTO HONORIFICS (VAL, VAL_DESC) VALUES ('Dr.', 'Doctor')", "INSERT INTO HONORIFICS (VAL, VAL_DESC) VALUES ('Mr.', 'Mr')");
+        WSLovClasses.cHonorParseList honorifics = new WSLovClasses.cHonorParseList();
+        Assert.Equal("Dr.", honorifics.ProperCaseHonorifics(0));
+        Assert.Equal("MR", new WSLovClasses.cHonorParseList().UpperCaseTestHonorifics(2));
         PersonsFullName n = new PersonsFullName();
         string hon, first, middle, last, suffix, salutation;
 

@@ -116,6 +116,7 @@ public class WSStringAndDateTimeTests
         // a weekly recurrence: a week and 30 seconds later is within a minute, half a week later is not
         Assert.True(WSDateTime.DateTimesRoughlyEqual(dt, dt.AddDays(7).AddSeconds(30), 60, 7 * 86400));
         Assert.True(WSDateTime.DateTimesRoughlyEqual(dt, dt.AddDays(7).AddSeconds(-30), 60, 7 * 86400));
+        Assert.True(WSDateTime.DateTimesRoughlyEqual(dt, dt.AddDays(-7).AddSeconds(30), 60, 7 * 86400));
         Assert.False(WSDateTime.DateTimesRoughlyEqual(dt, dt.AddDays(3.5), 60, 7 * 86400));
     }
 }
@@ -212,8 +213,10 @@ public class ComposeFullNameTests
         Assert.Equal("Mary", n.Salutation);
 
         n.ComposeFullName(null, "", null, "Jones", null, true, true, true, false);
-        Assert.Equal("Jones,", n.FullName);
+        Assert.Equal("Jones", n.FullName);
         Assert.Null(n.Salutation);
+        n.ComposeFullName("Mr.", null, null, true);
+        Assert.Equal("Mr.", n.FullName);
 
         Assert.Equal(0, n.ComposeFullName("", "", "", false));
         Assert.Null(n.FullName);

@@ -199,6 +199,7 @@ namespace SqlServerStandIn
         private static string Translate(string sql)
         {
             sql = Regex.Replace(sql, @"CONVERT\s*\(\s*BIGINT\s*,\s*([^()]+?)\s*\)", "CAST($1 AS BIGINT)", RegexOptions.IgnoreCase);
+            sql = Regex.Replace(sql, @"^(\s*UPDATE\b.*?)\s+OUTPUT\s+INSERTED\.(\w+)(.*)$", "$1$3 RETURNING $2", RegexOptions.IgnoreCase | RegexOptions.Singleline);
             if (!Regex.IsMatch(sql, @"^\s*CREATE\s+TABLE", RegexOptions.IgnoreCase))
                 return sql;
             sql = Regex.Replace(sql, @"\b(DECIMAL|NUMERIC)\s*\(\s*(\d+)\s*,\s*(\d+)\s*\)", "$1_$2_$3", RegexOptions.IgnoreCase);

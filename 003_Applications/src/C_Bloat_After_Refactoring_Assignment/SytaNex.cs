@@ -764,7 +764,7 @@ namespace SytaNex
 				// Preferentially use current username, otherwise use system default:
 				//
 				if (!LoadIndividualSettingFromDataBase(_LoginInfo.UserName, keyname) &&
-						_LoginInfo.UserName != _SystemDefaultsUserName)
+						_LoginInfo.UserName != _SystemDefaultsUserName && rsetting.AllowSystemDefault)
 					LoadIndividualSettingFromDataBase(_SystemDefaultsUserName, keyname);
 
 				//
@@ -1336,9 +1336,9 @@ namespace SytaNex
 			try
 			{
 				string sqlcmdstr =
-					"UPDATE " + IDTableName + " SET ID = ID + 1;" + "\n\n" +
+					"UPDATE " + IDTableName + " SET ID = ID + 1" + "\n\n" +
 
-					"SELECT ID FROM " + IDTableName;
+					"OUTPUT INSERTED.ID";
 
 				int newdbid = 
 					(int) SqlHelper.ExecuteScalar(
@@ -1435,7 +1435,7 @@ namespace SytaNex
 				string delimiter = ", ";
 				char[] delim = delimiter.ToCharArray();
 
-				ColumnNames = CSVColumnNames.Split(delim);
+				ColumnNames = CSVColumnNames.Split(delim, StringSplitOptions.RemoveEmptyEntries);
 
 				//
 				// Return the number of column names

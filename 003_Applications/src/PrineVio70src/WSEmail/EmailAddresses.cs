@@ -366,8 +366,8 @@ namespace PrineVio
 							"; Type: " + EmailTypes.EmailTypeToLabel(email.EmailType) + 
 							"; DBReplicID: " + duplicateCount.ToString() + "; OLReplicID: " + email.ReplicID.ToString());
 						result = (int) ErrorCode.PRIMARY_KEY_VIOLATION;
+						return result;
 					}
-					return result;
 				}
 
 				columnNames = UpdateBaseColumnNames.Split(',');

@@ -447,7 +447,7 @@ namespace SytaNex
 				{
 					// get the name in Last, First, Middle, Honorific, Suffix order
 					if ( Last != null ) id.AppendFormat("{0}", Last);
-					if ( id.Length > 0 || First.Length > 0 )
+					if ( id.Length > 0 && First != null )
 					{
 						id.AppendFormat("{0}", ",");
 						noSpaceAfterNamePart = true;

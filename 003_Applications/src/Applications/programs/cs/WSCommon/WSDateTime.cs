@@ -81,7 +81,7 @@ namespace SytaNex
 		{
 			try
 			{
-				long	SecsDiffHandlePeriodsLessThanBase =  (long)DateTimeToTest.Subtract( BaseDateTime ).TotalSeconds % RecurringPeriodSeconds;
+				long	SecsDiffHandlePeriodsLessThanBase =  ( (long)DateTimeToTest.Subtract( BaseDateTime ).TotalSeconds % RecurringPeriodSeconds + RecurringPeriodSeconds ) % RecurringPeriodSeconds;
 						SecsDiffHandlePeriodsLessThanBase = ( SecsDiffHandlePeriodsLessThanBase > PlusMinusSeconds ? 
 							RecurringPeriodSeconds - SecsDiffHandlePeriodsLessThanBase : SecsDiffHandlePeriodsLessThanBase );
 				return  Math.Abs( SecsDiffHandlePeriodsLessThanBase ) < PlusMinusSeconds;

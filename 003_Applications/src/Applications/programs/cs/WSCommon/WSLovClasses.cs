@@ -205,7 +205,7 @@ namespace SytaNex
 			private new string this[int index] { get { return string.Empty; } }
 			public string ProperCaseHonorifics( int index )
 			{
-				if( index >= 0 && index < Count )
+				if( index >= 0 && index < Length )
 				{
 					return this.values[index];
 				}
@@ -215,7 +215,7 @@ namespace SytaNex
 
 			public string UpperCaseTestHonorifics( int index )
 			{
-				if( index >= 0 && index < Count )
+				if( index >= 0 && index < Length )
 				{
 					return this.descriptions[index];
 				}
