@@ -393,8 +393,7 @@ public class LovTests : DataTestBase
     {
         Db.Exec("DELETE FROM HONORIFICS", "INSERT INTO HONORIFICS (VAL, VAL_DESC) VALUES ('Dr.', 'Dr.')",
             "INSERT INTO HONORIFICS (VAL, VAL_DESC) VALUES ('Dr.', 'Doctor')", "INSERT INTO HONORIFICS (VAL, VAL_DESC) VALUES ('Mr.', 'Mr')");
-        WSLovClasses.cHonorParseList honorifics = new WSLovClasses.cHonorParseList();
-        Assert.Equal("Dr.", honorifics.ProperCaseHonorifics(0));
+        Assert.Equal("Dr.", new WSLovClasses.cHonorParseList().ProperCaseHonorifics(0));
         Assert.Equal("MR", new WSLovClasses.cHonorParseList().UpperCaseTestHonorifics(2));
         PersonsFullName n = new PersonsFullName();
         string hon, first, middle, last, suffix, salutation;

@@ -1,6 +1,6 @@
 // Stand-in for Microsoft Word's object model (Microsoft.Office.Interop.Word): no Word here.
 // Only the members that the add-in and MSWordClass call: one application with its open documents,
-// page setup in points (Word's defaults), a picture's size read from its image file, header shapes,
+// page setup in points (Word's defaults), a picture's size read from its image file, header text and shapes,
 // views and panes, and command bars. The host reads this state back.
 using System;
 using System.Collections.Generic;
