@@ -8,7 +8,7 @@ here=$(cd "$(dirname "$0")" && pwd)
 doc=$(realpath "$1"); shift
 "$here/build.sh" >&2
 db=${WS_DATABASE:-$here/winsearch.db}
-[ -f "$db" ] && schema= || schema=$here/003_Applications/sql/WinSearch.sql
+[ -f "$db" ] && schema= || schema=$here/SytaNex/sql/WinSearch.sql
 . "$here/stubs/SqlServer/serve.sh" "$db" $schema >&2
 export WS_LOGIN=${WS_LOGIN-127.0.0.1,$WS_SQL_PORT;WinSearch;JSMITH;secret}
 set -- mono "$here/stubs/WordHost/bin/Debug/net48/WordHost.exe" "$doc" "$@"
