@@ -17,7 +17,7 @@ namespace SytaNex
 		private static string WindowsTempDirectoryPath = null;
 		private static string WinSearchTempDirectoryPath = null;
 		private static string WindowsAppDataDirectoryPath = null;
-		private static string TorleLioAppDataDirectoryPath = null;
+		private static string GarroNixAppDataDirectoryPath = null;
 		private static string WinSearchAppDataDirectoryPath = null;
 		private static string PrivateProgramName = null;
 
@@ -174,10 +174,10 @@ namespace SytaNex
 				WindowsAppDataDirectoryPath = Environment.GetFolderPath( Environment.SpecialFolder.ApplicationData );
 				if (WindowsAppDataDirectoryPath != null)
 				{
-					TorleLioAppDataDirectoryPath = CreateSubDirectory( WindowsAppDataDirectoryPath, "GarroNix" );
-					if (TorleLioAppDataDirectoryPath != null)
+					GarroNixAppDataDirectoryPath = CreateSubDirectory( WindowsAppDataDirectoryPath, "GarroNix" );
+					if (GarroNixAppDataDirectoryPath != null)
 					{
-						WinSearchAppDataDirectoryPath = CreateSubDirectory( TorleLioAppDataDirectoryPath, "WinSearch" );
+						WinSearchAppDataDirectoryPath = CreateSubDirectory( GarroNixAppDataDirectoryPath, "WinSearch" );
 						if (WinSearchAppDataDirectoryPath != null)
 						{
 							try
@@ -217,7 +217,7 @@ namespace SytaNex
 					e.ToString() );
 				WindowsAppDataDirectoryPath = null;
 				WinSearchAppDataDirectoryPath = null;
-				TorleLioAppDataDirectoryPath = null;
+				GarroNixAppDataDirectoryPath = null;
 				LogFilePathAndName = null;
 			}
 			
