@@ -624,16 +624,16 @@ namespace SytaNex
         StringBuilder sb = new StringBuilder(1024);
         SqlParameter[] ActStmtUpdateParams = new SqlParameter[9];
         
-        DateTime nDate = WSDateTime.StripDateComponent(System.DateTime.Now);
-        DateTime nTime = WSDateTime.StripTimeComponent(System.DateTime.Now);
+        DateTime nTime = WSDateTime.StripDateComponent(System.DateTime.Now);
+        DateTime nDate = WSDateTime.StripTimeComponent(System.DateTime.Now);
 
-        WSSqlFuncs.AppendParamToSqlUpdateCommandAndArray(0, ref ActStmtUpdateParams, ref sb, "DATEUPDATED", nTime);
-        WSSqlFuncs.AppendParamToSqlUpdateCommandAndArray(1, ref ActStmtUpdateParams, ref sb, "TIMEUPDATED", nDate);
-        WSSqlFuncs.AppendParamToSqlUpdateCommandAndArray(2, ref ActStmtUpdateParams, ref sb, "DATECOMPLETED", nTime);
-        WSSqlFuncs.AppendParamToSqlUpdateCommandAndArray(3, ref ActStmtUpdateParams, ref sb, "TIMECOMPLETED", nDate);
+        WSSqlFuncs.AppendParamToSqlUpdateCommandAndArray(0, ref ActStmtUpdateParams, ref sb, "DATEUPDATED", nDate);
+        WSSqlFuncs.AppendParamToSqlUpdateCommandAndArray(1, ref ActStmtUpdateParams, ref sb, "TIMEUPDATED", nTime);
+        WSSqlFuncs.AppendParamToSqlUpdateCommandAndArray(2, ref ActStmtUpdateParams, ref sb, "DATECOMPLETED", nDate);
+        WSSqlFuncs.AppendParamToSqlUpdateCommandAndArray(3, ref ActStmtUpdateParams, ref sb, "TIMECOMPLETED", nTime);
         WSSqlFuncs.AppendParamToSqlUpdateCommandAndArray(4, ref ActStmtUpdateParams, ref sb, "UPDATEDBY", _LoginInfo.UserName);
         WSSqlFuncs.AppendParamToSqlUpdateCommandAndArray(5, ref ActStmtUpdateParams, ref sb, "COMPLETEDBY", _LoginInfo.UserName);
-        WSSqlFuncs.AppendParamToSqlUpdateCommandAndArray(6, ref ActStmtUpdateParams, ref sb, "APPTEND", nDate);
+        WSSqlFuncs.AppendParamToSqlUpdateCommandAndArray(6, ref ActStmtUpdateParams, ref sb, "APPTEND", nTime);
         WSSqlFuncs.AppendParamToSqlUpdateCommandAndArray(7, ref ActStmtUpdateParams, ref sb, "SUBJECT", subject);
         ActStmtUpdateParams[8] = new SqlParameter("@NOTES", _AAKEntityLinkNotesSB.ToString());
         sb.AppendFormat(",{0}=@{0}", "NOTES");
