@@ -1631,7 +1631,7 @@ namespace SytaNex
 				if (eparm is SqlException)
 				{
 					SqlException se = (SqlException)eparm;
-					if (se.Number == 2601)
+					if (se.Number == WSSqlErrorCodes.DuplicateKey)
 					{
 						return true;
 					}

@@ -18,7 +18,7 @@ namespace SytaNex
   {     
     public WSActivity(string ActCode, ref WSLoginInfo WSParseLoginInfo)
     {
-      LogType = 0;
+      LogType = ActLogTypes.UserCreated;
       BaseConstructorCode(ActCode, ref WSParseLoginInfo);
     }
     
@@ -30,7 +30,7 @@ namespace SytaNex
     {
       _AAKEntityLinkNotesSB = new StringBuilder(128000);
       
-      LogType = 1;
+      LogType = ActLogTypes.AAKCreated;
       BaseConstructorCode(ActCode, ref WSParseLoginInfo);
 
       SetDefaultsForAAK(AAKConstant);
@@ -41,7 +41,7 @@ namespace SytaNex
         _Subject = null;
       else
       {
-        int len = InitialSubject.Length < 245 ? InitialSubject.Length : 245;
+        int len = InitialSubject.Length < WSMiscConst.SubjectMaxLength ? InitialSubject.Length : WSMiscConst.SubjectMaxLength;
         _Subject = InitialSubject.Substring(0, len);
       }
       _Notes = InitialNotes;
@@ -239,7 +239,7 @@ namespace SytaNex
         }
         
         // No duplicates in the list, so add it now.
-        if (LogType == 0) au.SyncStat = 1;
+        if (LogType == ActLogTypes.UserCreated) au.SyncStat = 1;
         else au.SyncStat = 0;
         int nAdd = _ActUsersList.Add(au);
         return nAdd;
@@ -450,7 +450,7 @@ namespace SytaNex
             tmpauLU.StaffRep = s2[x];
             tmpauLU.AlarmDateTime = _AlarmDateTime;
             tmpauLU.RequiredRec = 1;
-            tmpauLU.LinkType = 0;
+            tmpauLU.LinkType = ActUserLinkTypes.Included;
             DupCheckAndAddToActUsersList(ref tmpauLU);
           }
         }
@@ -461,7 +461,7 @@ namespace SytaNex
         //      
         WSActUsers tmpauWSU = new WSActUsers();
         tmpauWSU.StaffRep = _LoginInfo.UserName;
-        tmpauWSU.LinkType = 0;
+        tmpauWSU.LinkType = ActUserLinkTypes.Included;
         tmpauWSU.AlarmDateTime = _AlarmDateTime;
         tmpauWSU.RequiredRec = 0;
         DupCheckAndAddToActUsersList(ref tmpauWSU);
@@ -489,8 +489,8 @@ namespace SytaNex
             tmpauLU.StaffRep = s3[x];
             tmpauLU.AlarmDateTime = _NotifyDateTime;
             tmpauLU.RequiredRec = 1;
-            if (_LogType == 1) tmpauLU.LinkType = 1;
-            else tmpauLU.LinkType = 2;
+            if (_LogType == ActLogTypes.AAKCreated) tmpauLU.LinkType = ActUserLinkTypes.AAKNotify;
+            else tmpauLU.LinkType = ActUserLinkTypes.UserNotify;
             DupCheckAndAddToActUsersList(ref tmpauLU);
           }
         }
@@ -519,7 +519,7 @@ namespace SytaNex
             tmpauLU.StaffRep = staffrep;
             tmpauLU.AlarmDateTime = _AlarmDateTime;
             tmpauLU.RequiredRec = 1;
-            tmpauLU.LinkType = 0;
+            tmpauLU.LinkType = ActUserLinkTypes.Included;
             DupCheckAndAddToActUsersList(ref tmpauLU);
         }
         
@@ -529,8 +529,8 @@ namespace SytaNex
             tmpauLU.StaffRep = staffrep;
             tmpauLU.AlarmDateTime = _NotifyDateTime;
             tmpauLU.RequiredRec = 1;
-            if (_LogType == 1) tmpauLU.LinkType = 1;
-            else tmpauLU.LinkType = 2;
+            if (_LogType == ActLogTypes.AAKCreated) tmpauLU.LinkType = ActUserLinkTypes.AAKNotify;
+            else tmpauLU.LinkType = ActUserLinkTypes.UserNotify;
             DupCheckAndAddToActUsersList(ref tmpauLU);
         }
         return true;
@@ -616,7 +616,7 @@ namespace SytaNex
       try
       {
         // Check that we are initialized correctly and valid.
-        if (_LogType != 1) return -1;
+        if (_LogType != ActLogTypes.AAKCreated) return -1;
         if (_AAKEntityLinkNotesSB == null) return -1;
         if (_ID <= (decimal)0.0) return -1;
         if (_WSRID == null || _WSRID == string.Empty) return -1;
@@ -663,7 +663,7 @@ namespace SytaNex
     {
       try
       {
-        if (_LogType != 1)
+        if (_LogType != ActLogTypes.AAKCreated)
           return -1;
         if (_AAKEntityLinkNotesSB == null)
           return -1;
@@ -684,7 +684,7 @@ namespace SytaNex
         if (PrefixNotes == null || PrefixNotes == string.Empty)
           return _AAKEntityLinkNotesSB.Length;
 
-        if (_LogType != 1)
+        if (_LogType != ActLogTypes.AAKCreated)
           return -1;
         if (_AAKEntityLinkNotesSB == null)
           return -1;
@@ -1637,7 +1637,7 @@ namespace SytaNex
         if (value == null || value == string.Empty) _Subject = null;
         else
         {
-          int len = value.Length < 245 ? value.Length : 245;
+          int len = value.Length < WSMiscConst.SubjectMaxLength ? value.Length : WSMiscConst.SubjectMaxLength;
           _Subject = value.Substring(0, len);
         }
       }

@@ -41,7 +41,7 @@ namespace WSWord
                 if (nDocs != 0)
                 {
                     sFullName = curApp.ActiveDocument.FullName;
-                    retVal = WSWord.WSProcessDoc(sFullName, ref nCancelFlag, ref bForceShow, 2);
+                    retVal = WSWord.WSProcessDoc(sFullName, ref nCancelFlag, ref bForceShow, DupCheckOptions.Insert);
 
                     if (retVal > (long)0)
                     {

@@ -223,7 +223,7 @@ namespace PrineVio
 					if(_PrefixLen > 0 && _PrefixLen < LocalNumber.Length)
 					{
 						if(_PrefixFromLeft)
-							TSB_Phone.AppendFormat("{0}{1}{2}", LocalNumber.Substring(0, _PrefixLen), _LocNumPuncChars, LocalNumber.Substring(3));
+							TSB_Phone.AppendFormat("{0}{1}{2}", LocalNumber.Substring(0, _PrefixLen), _LocNumPuncChars, LocalNumber.Substring(_PrefixLen));
 						else
 							TSB_Phone.AppendFormat("{0}{1}{2}", LocalNumber.Substring(0, LocalNumber.Length - _PrefixLen), _LocNumPuncChars, LocalNumber.Substring(3));
 					}
@@ -531,7 +531,7 @@ namespace PrineVio
 						WSErrLog.WriteMsgToLogFile("Duplicate phone number not inserted for " + WSEntityTypes.EntityTypeToLabel(pnum.EntityType) +
 							" ID: " + pnum.ID.ToString() + ";  Phone: " + pnum.PhoneNumber + "; Desc:" + pnum.Description + "; Type: " +
 							PhoneNumberTypes.PhoneNumberTypeToLabel(pnum.NumberType));
-						return 2601;
+						return WSSqlErrorCodes.DuplicateKey;
 				}
 
 				STR_SQL = InsertOnlyColumnNames + "," + UpdateBaseColumnNames;
@@ -601,7 +601,7 @@ namespace PrineVio
 			catch(Exception ex)
 			{
 				if(WSSqlFuncs.IsDuplicateKeyError(ex))
-					return 2601;
+					return WSSqlErrorCodes.DuplicateKey;
 
 				WSErrLog.ExceptionHandler(ex);
 				return -1;
