@@ -16,7 +16,7 @@ namespace SytaNex
 		public string IniReadValue(string Section, string Key)
 		{
 			StringBuilder temp = new StringBuilder(255);
-			int i = WSProcWrapper.GetPrivateProfileString(Section,Key,"",temp, 
+			WSProcWrapper.GetPrivateProfileString(Section,Key,"",temp, 
 				255, path);
 			return temp.ToString();
 		}

@@ -792,8 +792,7 @@ namespace SytaNex
 			//
 			try 
 			{
-				string strstrvalue = GetSettingValue(keyname);
-				return strstrvalue;
+				return GetSettingValue(keyname);
 			}
 			catch(Exception z)
 			{
@@ -1336,16 +1335,11 @@ namespace SytaNex
 			try
 			{
 				string sqlcmdstr =
-					"UPDATE " + IDTableName + " SET ID = ID + 1" + "\n\n" +
+					"UPDATE " + IDTableName + " SET ID = ID + 1 OUTPUT INSERTED.ID";
 
-					"OUTPUT INSERTED.ID";
-
-				int newdbid = 
-					(int) SqlHelper.ExecuteScalar(
+				return (int) SqlHelper.ExecuteScalar(
 					connString, CommandType.Text, sqlcmdstr
 					);
-
-				return newdbid;
 			}
 			catch (System.Exception z)
 			{

@@ -49,9 +49,7 @@ namespace SytaNex
 					AAKConstant.ToString() +
 					" AND ENABLED = 1";
 
-				string ret = (string) SqlHelper.ExecuteScalar(connString, System.Data.CommandType.Text, query);
-
-				return ret;
+				return (string) SqlHelper.ExecuteScalar(connString, System.Data.CommandType.Text, query);
 			}
 			catch (Exception e)
 			{

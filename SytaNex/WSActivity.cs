@@ -241,8 +241,7 @@ namespace SytaNex
         // No duplicates in the list, so add it now.
         if (LogType == ActLogTypes.UserCreated) au.SyncStat = 1;
         else au.SyncStat = 0;
-        int nAdd = _ActUsersList.Add(au);
-        return nAdd;
+        return _ActUsersList.Add(au);
       }
       catch (Exception e)
       {
@@ -369,17 +368,17 @@ namespace SytaNex
         if (!au.IsValidForInsert()) return -1;
         
         SqlParameter[] ActUsersInsertParams = new SqlParameter[7];
-        ActUsersInsertParams[0] = new SqlParameter("@ACTID", (decimal)au.ActID);
-        ActUsersInsertParams[1] = new SqlParameter("@USERCHAINID", (decimal)au.UserChainID);
-        ActUsersInsertParams[2] = new SqlParameter("@STAFF_REP", (string)au.StaffRep);
-        ActUsersInsertParams[3] = new SqlParameter("@LINK_TYPE", (int)au.LinkType);
-        ActUsersInsertParams[4] = new SqlParameter("@SYNCSTAT", (int)au.SyncStat);
-        ActUsersInsertParams[5] = new SqlParameter("@REQUIRED_REC", (int)au.RequiredRec);
+        ActUsersInsertParams[0] = new SqlParameter("@ACTID", au.ActID);
+        ActUsersInsertParams[1] = new SqlParameter("@USERCHAINID", au.UserChainID);
+        ActUsersInsertParams[2] = new SqlParameter("@STAFF_REP", au.StaffRep);
+        ActUsersInsertParams[3] = new SqlParameter("@LINK_TYPE", au.LinkType);
+        ActUsersInsertParams[4] = new SqlParameter("@SYNCSTAT", au.SyncStat);
+        ActUsersInsertParams[5] = new SqlParameter("@REQUIRED_REC", au.RequiredRec);
 
         if (au.AlarmDateTime == WSDateTime.WSNull)
           ActUsersInsertParams[6] = new SqlParameter("@ALARMDATETIME", DBNull.Value);
         else
-          ActUsersInsertParams[6] = new SqlParameter("@ALARMDATETIME", (DateTime)au.AlarmDateTime);
+          ActUsersInsertParams[6] = new SqlParameter("@ALARMDATETIME", au.AlarmDateTime);
           
         SqlHelper.ExecuteNonQuery(_LoginInfo.ToString(), CommandType.Text, ActUsersInsertStmt, ActUsersInsertParams);
         return 1;
@@ -580,12 +579,12 @@ namespace SytaNex
         // Add this entity to the database.
 
         // Fold values in to the insert array
-        this._ActEntitiesInsertParams[0].Value = (decimal)_ID;
+        this._ActEntitiesInsertParams[0].Value = _ID;
         this._ActEntitiesInsertParams[1].Value = EntID;
-        this._ActEntitiesInsertParams[2].Value = (string)EntName;
-        this._ActEntitiesInsertParams[3].Value = (string)EntType;
-        this._ActEntitiesInsertParams[4].Value = (int)Primary;
-        this._ActEntitiesInsertParams[5].Value = (decimal)_ID;
+        this._ActEntitiesInsertParams[2].Value = EntName;
+        this._ActEntitiesInsertParams[3].Value = EntType;
+        this._ActEntitiesInsertParams[4].Value = Primary;
+        this._ActEntitiesInsertParams[5].Value = _ID;
 
         int rcode = SqlHelper.ExecuteNonQuery(_LoginInfo.ToString(), CommandType.Text,
                                               ActEntitiesInsertStmt,
@@ -1331,7 +1330,7 @@ namespace SytaNex
                                        ",COMPLETEDBY", ref InsertColumnNames);
         SqlParameter[] UpdateParams = new SqlParameter[InsertColumnNames.Length];
 
-        _ID = (decimal)WSSqlFuncs.GetNewDBEntityID(_LoginInfo.ToString(), "ACTIVITIES_ID");
+        _ID = WSSqlFuncs.GetNewDBEntityID(_LoginInfo.ToString(), "ACTIVITIES_ID");
         _ChainID = _ID;
 
         int x=0;

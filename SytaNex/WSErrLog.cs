@@ -298,7 +298,7 @@ namespace SytaNex
 			string FullSubDirPath = null;
 			try
 			{
-				FullSubDirPath = (string)Path.Combine( rootpath, newdir );
+				FullSubDirPath = Path.Combine( rootpath, newdir );
 				DirectoryInfo DI = new DirectoryInfo( FullSubDirPath );
 				if ( ! DI.Exists )
 					DI.Create();

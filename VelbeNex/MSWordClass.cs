@@ -59,7 +59,7 @@ namespace DallaZa
                             iLeft = (int)Math.Round(((nPageWidth + nLeftMargin - nRightMargin - nPictureWidth) / 2.0) - nLeftMargin);
                             break;
                             case 2:
-                            iLeft = (int)(nPageWidth - nRightMargin - nLeftMargin - nPictureWidth);
+                            iLeft = nPageWidth - nRightMargin - nLeftMargin - nPictureWidth;
                             break;
                     }
                     if (LegacyView == 0)
@@ -73,7 +73,7 @@ namespace DallaZa
                                 iTop = (int)Math.Round((nPageHeight/2.0) - (nPictureHeight / 2.0) - ((nTopMargin + nBottomMargin) / 4.0));
                                 break;
                             case 2:
-                                iTop = (int)(nPageHeight - nBottomMargin - nPictureHeight);
+                                iTop = nPageHeight - nBottomMargin - nPictureHeight;
                                 break;
                         }
                     }
@@ -104,7 +104,7 @@ namespace DallaZa
                             iLeft = (int)Math.Round(((nPageWidth + nLeftMargin - nRightMargin - nPictureWidth) / 2.0) - nLeftMargin);
                             break;
                             case 2:
-                            iLeft = (int)(nPageWidth - nRightMargin - nLeftMargin - nPictureWidth);
+                            iLeft = nPageWidth - nRightMargin - nLeftMargin - nPictureWidth;
                             break;
                     }
                     if (LegacyView == 0)
@@ -118,7 +118,7 @@ namespace DallaZa
                                 iTop = (int)Math.Round(((nPageHeight + nTopMargin - nBottomMargin - nPictureHeight) / 2.0) - nTopMargin);
                                 break;
                             case 2:
-                                iTop = (int)(nPageHeight - nBottomMargin - nTopMargin - nPictureHeight);
+                                iTop = nPageHeight - nBottomMargin - nTopMargin - nPictureHeight;
                                 break;
                         }
                     }
@@ -157,7 +157,6 @@ namespace DallaZa
                     ((Range)objRange).Collapse(ref oMissing);
 
                     oPict = AppObject.Selection.InlineShapes.AddPicture(sLogo, false, true, ref objRange);
-                    objRange = (Range)objRange;
                     wdShape = oPict.ConvertToShape();
                     wdShape.Left = iLeft;
                     wdShape.Top = iTop;
@@ -211,11 +210,9 @@ namespace DallaZa
                 string sVersion;
                 string[] sTemp;
 
-                int iMajorVersion;
                 sVersion = AppObject.Version;
                 sTemp = sVersion.Split(".".ToCharArray(), 2);
-                iMajorVersion = Convert.ToInt32(sTemp[0]);
-                iVersion = iMajorVersion;
+                iVersion = Convert.ToInt32(sTemp[0]);
             }
             catch (Exception ex)
             {

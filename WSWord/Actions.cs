@@ -43,7 +43,7 @@ namespace WSWord
                     sFullName = curApp.ActiveDocument.FullName;
                     retVal = WSWord.WSProcessDoc(sFullName, ref nCancelFlag, ref bForceShow, DupCheckOptions.Insert);
 
-                    if (retVal > (long)0)
+                    if (retVal > 0)
                     {
                         wsHandle = (IntPtr)WSWord.WSGetWSMainHandle();
             
@@ -581,8 +581,8 @@ namespace WSWord
                 MSWordVBMethods Word = new DallaZa.MSWordClass();
                 Application curApp = (Application)app;
 
-                double dAdjustX = (double)nAdjustX / 100.0;
-                double dAdjustY = (double)nAdjustY / 100.0;
+                double dAdjustX = nAdjustX / 100.0;
+                double dAdjustY = nAdjustY / 100.0;
                 Word.PasteLogo(ref curApp, sFileName, nHor, nVert, dAdjustX, dAdjustY, bDiffFirstPage);
             }
             catch (Exception exc)

@@ -218,8 +218,7 @@ namespace WSWord
         // (as returned from a System.Drawing.Image)
         public IPictureDisp IPictureDisp(System.Drawing.Image image)
         {
-            IPictureDisp pictdisp = (IPictureDisp)GetIPictureFromPicture(image);
-            return pictdisp;
+            return (IPictureDisp)GetIPictureFromPicture(image);
         }
     }
 }

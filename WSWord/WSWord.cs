@@ -68,7 +68,7 @@ namespace WSWord
         public static long WSUpdateAddressInfo(string sDocFullName)
         {
             try {
-                return (long) SytaNex.WSProcWrapper.UpdateAddressInfo(sDocFullName);
+                return SytaNex.WSProcWrapper.UpdateAddressInfo(sDocFullName);
             }
             catch(Exception q) {
                 SytaNex.WSErrLog.ExceptionHandler(q);
