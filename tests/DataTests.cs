@@ -10,7 +10,7 @@ using PrineVio;
 using SytaNex;
 using Xunit;
 
-// The data jobs, against the SQL Server stand-in, logged in as JSMITH unless a test says otherwise.
+// The database classes, against the SQL Server stand-in, logged in as JSMITH unless a test says otherwise.
 public class DataTestBase : IDisposable
 {
     protected readonly WSLoginInfo Login;
@@ -27,7 +27,7 @@ public class DataTestBase : IDisposable
     }
 }
 
-// L3 WSSettings
+// WSSettings
 public class WSSettingsTests : DataTestBase
 {
     [Fact]
@@ -105,7 +105,7 @@ public class WSSettingsTests : DataTestBase
     }
 }
 
-// L4 WSSqlFuncs
+// WSSqlFuncs
 public class WSSqlFuncsTests : DataTestBase
 {
     [Fact]
@@ -165,7 +165,7 @@ public class WSSqlFuncsTests : DataTestBase
     }
 }
 
-// L5 PhoneNumbers in the database
+// PhoneNumbers in the database
 public class PhoneNumberDataTests : DataTestBase
 {
     private static PhoneNumbers.DBTableStruct Number(int replicId, int type, string phone)
@@ -229,7 +229,7 @@ public class PhoneNumberDataTests : DataTestBase
     }
 }
 
-// L6 EmailAddresses
+// EmailAddresses
 public class EmailAddressTests : DataTestBase
 {
     private static EmailAddresses.DBTableStruct Email(int replicId, string address)
@@ -280,7 +280,7 @@ public class EmailAddressTests : DataTestBase
     }
 }
 
-// L7 WSActivity, L8 GetEnabledAAKActivityCode
+// WSActivity, GetEnabledAAKActivityCode
 public class WSActivityTests : DataTestBase
 {
     private void ActCode(string extra)
@@ -363,7 +363,7 @@ public class WSActivityTests : DataTestBase
     }
 }
 
-// L9 list-of-values tables, L10 PersonsFullName.ParseFullName
+// list-of-values tables, PersonsFullName.ParseFullName
 public class LovTests : DataTestBase
 {
     [Fact]
@@ -418,7 +418,7 @@ public class LovTests : DataTestBase
     }
 }
 
-// L11 WSTables.TableName
+// WSTables.TableName
 public class WSTablesTests : DataTestBase
 {
     [Fact]

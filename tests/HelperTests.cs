@@ -8,7 +8,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// L12 WSErrLog
+// WSErrLog
 public class WSErrLogTests
 {
     [Fact]
@@ -52,7 +52,7 @@ public class WSErrLogTests
     }
 }
 
-// L13 WSRegistry
+// WSRegistry
 public class WSRegistryTests
 {
     [Fact]
@@ -77,7 +77,7 @@ public class WSRegistryTests
     }
 }
 
-// L15 WSString and WSDateTime
+// WSString and WSDateTime
 public class WSStringAndDateTimeTests
 {
     [Fact]
@@ -121,7 +121,7 @@ public class WSStringAndDateTimeTests
     }
 }
 
-// L16 labels and tests of codes
+// labels and tests of codes
 public class LabelTests
 {
     [Fact]
@@ -148,7 +148,7 @@ public class LabelTests
     }
 }
 
-// L5 PhoneNumbers.Format and Parse
+// PhoneNumbers.Format and Parse
 public class PhoneNumberFormatTests
 {
     [Fact]
@@ -193,7 +193,7 @@ public class PhoneNumberFormatTests
     }
 }
 
-// L10 PersonsFullName.ComposeFullName
+// PersonsFullName.ComposeFullName
 public class ComposeFullNameTests
 {
     [Fact]

@@ -6,7 +6,7 @@ using SytaNex;
 using WSWord;
 using Xunit;
 
-// W2-W9: the buttons that hand the document to WinSearch, through the Actions handlers
+// The buttons that hand the document to WinSearch, and the exit notice, through the Actions handlers
 public class HandToWinSearchTests
 {
     private static string[] Click(Application app, Microsoft.Office.Core._CommandBarButtonEvents_ClickEventHandler handler)
@@ -93,7 +93,7 @@ public class HandToWinSearchTests
     }
 }
 
-// L2 WSLoginInfo
+// WSLoginInfo
 public class WSLoginInfoTests
 {
     [Fact]
@@ -133,7 +133,7 @@ public class WSLoginInfoTests
     }
 }
 
-// L14 IniFile
+// IniFile
 public class IniFileTests
 {
     [Fact]

@@ -19,7 +19,7 @@ using Xunit;
 using Application = Microsoft.Office.Interop.Word.Application;
 using Shape = Microsoft.Office.Interop.Word.Shape;
 
-// W1, W2, W12 and the buttons as the Word stand-in hosts the add-in
+// Start-up, shut-down, the toolbar's state and the buttons as the Word stand-in hosts the add-in
 public class WordHostTests : IDisposable
 {
     public static WordHost Start(string extension = ".docx", string version = "16.0")
@@ -197,7 +197,7 @@ static class Logos
     }
 }
 
-// W10 Select Logo, W11 Paste Last Logo
+// Select Logo, Paste Last Logo
 public class LogoTests : IDisposable
 {
     public LogoTests()
@@ -260,7 +260,7 @@ public class LogoTests : IDisposable
     }
 }
 
-// L1 MSWordClass
+// MSWordClass
 public class MSWordClassTests
 {
     private static string Paste(string extension, string version, int h, int v, double scale = 1.0, bool firstPage = false)
