@@ -210,7 +210,7 @@ namespace WSWord
 			this.Name = "FormLogoPosition";
 			this.Text = "Logo Position";
 			this.Load += new System.EventHandler(this.FormLogoPosition_Load);
-			this.Closed += new System.EventHandler(this.FormLogoSelect_Closed);
+			this.Closed += new System.EventHandler(this.FormLogoPosition_Closed);
 			this.groupBox1.ResumeLayout(false);
 			this.groupBox2.ResumeLayout(false);
 			this.ResumeLayout(false);
@@ -243,7 +243,7 @@ namespace WSWord
 			}
 		}
 
-		private void FormLogoSelect_Closed(object sender, System.EventArgs e)
+		private void FormLogoPosition_Closed(object sender, System.EventArgs e)
 		{
 			try
 			{
