@@ -405,12 +405,12 @@ namespace PrineVio
 				TSB_SQL = new StringBuilder(512);
 				TSB_SQL.AppendFormat("SELECT {0},{1},{2} FROM PHONENUMBERS WHERE ID = {3} AND ENTITYTYPE = '{4}'",
 					SelectOnlyColumnNames, InsertOnlyColumnNames, UpdateBaseColumnNames, id.ToString(), entitytype.Replace("'", "''"));
-				if(type == -1)
+				if(type == PhoneNumberTypes.AnyAllTypes)
 					TSB_SQL.Append(" ORDER BY NUMBERTYPE DESC, REPLICID DESC");
 				else
 				{
 					TSB_SQL.AppendFormat(" AND NUMBERTYPE = {0}", type.ToString());
-					if(type == 0)
+					if(type == PhoneNumberTypes.Standard)
 						TSB_SQL.Append(" ORDER BY REPLICID DESC");
 				}
 				// Now run the query
