@@ -207,7 +207,7 @@ namespace SytaNex
 		public static extern int SetDllDirectory(string sPathName);
 
         [ DllImport("kernel32", EntryPoint="WritePrivateProfileString")] 
-		public static extern long WritePrivateProfileString (string section, string key, string val, string filePath); 
+		public static extern int WritePrivateProfileString (string section, string key, string val, string filePath); 
 		
         [ DllImport("kernel32", EntryPoint="GetPrivateProfileString")] 
 		public static extern int GetPrivateProfileString (string section, string key, string def, StringBuilder retVal, int size, string filePath); 

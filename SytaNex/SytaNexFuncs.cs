@@ -69,17 +69,16 @@ namespace SytaNex
 	{
 		#region Error Handling
 		/// <summary>
-		/// Retrieves the calling thread's last-error code.
+		/// Retrieves the last-error code that the last call through these imports left.
 		/// </summary>
-		[DllImport("kernel32.dll")] 
-		public static extern uint GetLastError();
+		public static uint GetLastError() { return (uint)Marshal.GetLastWin32Error(); }
 		#endregion Error Handling
 
 		#region Message Handling
-		[DllImport("user32.dll")]
+		[DllImport("user32.dll", SetLastError=true)]
 		public static extern uint SendMessage(IntPtr hWnd, int Msg, int wParam, int lParam);
 
-		[DllImport("user32.dll")]
+		[DllImport("user32.dll", SetLastError=true)]
 		public static extern uint PostMessage(IntPtr hWnd, int Msg, int wParam, int lParam);
 		#endregion
 
@@ -87,17 +86,17 @@ namespace SytaNex
 		/// <summary>
 		/// Adds a string to the global atom table and returns the atom identifying it.
 		/// </summary>
-		[DllImport("kernel32.dll")]
+		[DllImport("kernel32.dll", SetLastError=true)]
 		public static extern uint GlobalAddAtomA(string sAtom);
 		/// <summary>
 		/// Removes an atom from the global atom table when it is no longer needed.
 		/// </summary>
-		[DllImport("Kernel32.dll")]
-		public static extern int GlobalDeleteAtom( long nAtom );
+		[DllImport("Kernel32.dll", SetLastError=true)]
+		public static extern ushort GlobalDeleteAtom( ushort nAtom );
 		/// <summary>
 		/// Determines whether the given handle identifies an existing window.
 		/// </summary>
-		[DllImport("user32.dll")]
+		[DllImport("user32.dll", SetLastError=true)]
 		public static extern bool IsWindow( IntPtr hWnd );
 		#endregion Processes and Threads
 	}

@@ -640,7 +640,7 @@ namespace SytaNex
         string sSql = "UPDATE ACTIVITIES SET " + sb + " WHERE ID = " + _ID.ToString();
         int rcode = SqlHelper.ExecuteNonQuery(_LoginInfo.ToString(), CommandType.Text, sSql, ActStmtUpdateParams);
 
-        if (rcode != 1) rcode = -1;
+        if (rcode != 1) return -1;
         
         _WSRID = WSSqlFuncs.GetWSRowIDAsString("ACTIVITIES", "ID = " + _ID.ToString(), _LoginInfo.ToString());
 
@@ -680,13 +680,13 @@ namespace SytaNex
     {
       try
       {
-        if (PrefixNotes == null || PrefixNotes == string.Empty)
-          return _AAKEntityLinkNotesSB.Length;
-
         if (_LogType != ActLogTypes.AAKCreated)
           return -1;
         if (_AAKEntityLinkNotesSB == null)
           return -1;
+        if (PrefixNotes == null || PrefixNotes == string.Empty)
+          return _AAKEntityLinkNotesSB.Length;
+
         _AAKEntityLinkNotesSB.Insert(0, PrefixNotes+"\r\n");
         return _AAKEntityLinkNotesSB.Length;
       }

@@ -82,6 +82,7 @@ namespace SytaNex
 					catch( System.Exception e )
 					{
 						WSErrLog.ExceptionHandler( e );
+						_SupervisorConnString = null;
 					}
 				}
 				return _Supervisor;
@@ -95,8 +96,12 @@ namespace SytaNex
 		{
 			if( IsEmpty )
 				return string.Empty;
-			return "Data Source=" + _LoginData.Server + ";Initial Catalog=" + _LoginData.Database +
-				";User ID=" + _LoginData.UserName + ";Password=" + _LoginData.Password;
+			SqlConnectionStringBuilder cs = new SqlConnectionStringBuilder();
+			cs.DataSource = _LoginData.Server;
+			cs.InitialCatalog = _LoginData.Database;
+			cs.UserID = _LoginData.UserName;
+			cs.Password = _LoginData.Password;
+			return cs.ConnectionString;
 		}
 
 		public object Clone()

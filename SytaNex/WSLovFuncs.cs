@@ -82,7 +82,7 @@ namespace SytaNex
 			catch( System.Exception e )
 			{
 				WSErrLog.ExceptionHandler( e );
-				return 0;
+				return -1;
 			}
 			finally
 			{

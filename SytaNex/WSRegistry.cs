@@ -18,12 +18,12 @@ namespace SytaNex
 		public static string GetWinSearchDir()
 		{
 			string s = "";
+			RegistryKey rkLocalKey = null;
 			try
 			{
 				string sRegPath = "Software\\GarroNix\\WinSearch";
 				string sRegKey  = "WNSRCHDIR";
 				
-				RegistryKey rkLocalKey = null;
 				rkLocalKey = Registry.CurrentUser.OpenSubKey( sRegPath );
 				if( rkLocalKey == null )
 					return s;
@@ -49,6 +49,11 @@ namespace SytaNex
 				WSErrLog.ExceptionHandler( e );
 				throw e;
 			}
+			finally
+			{
+				if( rkLocalKey != null )
+					rkLocalKey.Close();
+			}
 			return s;
 		}
 
@@ -62,10 +67,10 @@ namespace SytaNex
 			string sRegPath = "Software\\GarroNix\\WinSearch\\" + sAddinName;
 			string sRegKey  = "Disabled";
 			bool bRetVal = false;
+			RegistryKey rkLocalKey = null;
 
 			try
 			{				
-				RegistryKey rkLocalKey = null;
 				rkLocalKey = Registry.CurrentUser.OpenSubKey( sRegPath );
 				if( rkLocalKey == null )
 					return bRetVal;
@@ -94,6 +99,11 @@ namespace SytaNex
 			{
 				WSErrLog.ExceptionHandler( e );
 				throw e;
+			}
+			finally
+			{
+				if( rkLocalKey != null )
+					rkLocalKey.Close();
 			}
 			return bRetVal;
 		}

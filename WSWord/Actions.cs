@@ -53,7 +53,7 @@ namespace WSWord
                             sFullName = "11~ID = " + retVal.ToString();
                             lpString = Convert.ToInt32(WSAPIWrapper.GlobalAddAtomA(sFullName));
                             WSAPIWrapper.SendMessage(wsHandle, Message, lpString, lParam);
-                            WSAPIWrapper.GlobalDeleteAtom(lpString);
+                            WSAPIWrapper.GlobalDeleteAtom((ushort)lpString);
                         }
                     }
                 }

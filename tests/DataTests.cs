@@ -217,7 +217,10 @@ public class PhoneNumberDataTests : DataTestBase
         PhoneNumbers.DBTableStruct p = Number(21, PhoneNumberTypes.Standard, "+1 (212) 555-0100");
         Assert.Equal(0, PhoneNumbers.InsertIntoDatabase(ref p, conn));
         PhoneNumbers.DBTableStruct same = Number(22, PhoneNumberTypes.Standard, "+1 (212) 555-0100");
+        same.PhoneNumber = null;
         Assert.Equal(2601, PhoneNumbers.InsertIntoDatabase(ref same, conn));
+        Assert.Equal(new[] { "1", "212", "5550100" }, new[] { same.Country, same.AreaCode, same.LocalNumber });
+        Assert.Equal(-1, PhoneNumbers.InsertIntoDatabase(ref same, ""));
         PhoneNumbers.DBTableStruct sameReplicId = Number(21, PhoneNumberTypes.Standard, "(718) 555-0100");
         Assert.Equal(2601, PhoneNumbers.InsertIntoDatabase(ref sameReplicId, conn));
         Assert.Equal(1, Db.Scalar("SELECT COUNT(*) FROM PHONENUMBERS"));
@@ -248,6 +251,8 @@ public class EmailAddressTests : DataTestBase
         EmailAddresses.DBTableStruct a = Email(31, "jsmith@example.com");
         Assert.Equal((int)ErrorCode.SUCCESS, EmailAddresses.InsertIntoDatabase(ref a, conn));
         Assert.Equal((int)ErrorCode.PRIMARY_KEY_VIOLATION, EmailAddresses.InsertIntoDatabase(ref a, conn));
+        Assert.Equal((int)ErrorCode.GENERIC_SERVER_SIDE_FAILURE, EmailAddresses.InsertIntoDatabase(ref a, ""));
+        Assert.Equal((int)ErrorCode.GENERIC_SERVER_SIDE_FAILURE, EmailAddresses.UpdateInDatabase(ref a, ""));
         EmailAddresses.DBTableStruct b = Email(32, "john@example.com");
         EmailAddresses.InsertIntoDatabase(ref b, conn);
 
@@ -260,6 +265,9 @@ public class EmailAddressTests : DataTestBase
         Assert.Equal("ID: 7, WSRID: " + b.WSRID + ", ReplicID: 32, EntityType: $CNT$, EmailType: 1, BulkEmailRestrict: 0, " +
             "IsExcluded: 0, EmailAddress: john@example.com, Description: work, ", EmailAddresses.ToDumpString(ref read));
         Assert.False(EmailAddresses.InitSqlDataReader(ref rdr, 8, "$CNT$", conn));
+        EmailAddresses.ClearEmailDBTableStruct(ref read);
+        Assert.Equal("ID: 0, WSRID: , ReplicID: 0, EntityType: , EmailType: 1, BulkEmailRestrict: 0, " +
+            "IsExcluded: 0, EmailAddress: , Description: , ", EmailAddresses.ToDumpString(ref read));
 
         // the same record keeps its address; another record's address is refused; a new address is written
         a.Description = "home";
@@ -340,10 +348,18 @@ public class WSActivityTests : DataTestBase
         Assert.True(act.LogToUsers);
         Assert.Equal("BOSS, JSMITH", act.NotifyUsersList);
         Assert.Equal(-1, act.AAKNotesAppendStringToBuffer("not automatic"));
+        Assert.Equal(-1, act.AAKNotesAddStringToFrontOfBuffer(""));
         Assert.Equal(-1, act.AAKFinalizeActivityAndTimeStamp("x"));
         Assert.Equal(-1, act.InsertEntityLinkAndAppendNotes(1, "x", "$PER$", 0, "x"));
 
         Assert.Null(new WSActivity("NOSUCHCODE", ref login).ActCode);
+
+        // its row gone: nothing more is written or sent
+        WSActivity gone = new WSActivity("EMAILOUT", AAKConstants.OutlookEmailSent, "Quote", "Sent.", ref login);
+        Assert.True(gone.InsertDBRecord());
+        Db.Exec("DELETE FROM ACTIVITIES WHERE ID = " + gone.ID);
+        Assert.DoesNotContain(Stubs.Calls(() => Assert.Equal(-1, gone.AAKFinalizeActivityAndTimeStamp("x"))), c => c.StartsWith("WSMapi.SendMail"));
+        Assert.Equal(0, Db.Scalar("SELECT COUNT(*) FROM ACT_USERS WHERE ACTID = " + gone.ID));
 
         Db.Exec("UPDATE ACTCODES SET LOGTOUSERSLIST = NULL");
         Assert.Throws<Exception>(() => Dialogs.Answer(() => new WSActivity("EMAILOUT", AAKConstants.EmailSent, null, null, ref login), Dialogs.Click("OK")));
@@ -382,7 +398,12 @@ public class LovTests : DataTestBase
         Assert.Equal(2, WSLovFuncs.InitializeLovTable(conn, "APPSTAT", "SELECT VAL_DESC FROM APPSTAT", ref values, ref descriptions));
         Assert.Equal(0, WSLovFuncs.InitializeLovTable(conn, "DUMMY", "SELECT DUMMY FROM DUMMY", ref values, ref descriptions));
         Assert.Equal(0, WSLovFuncs.InitializeLovTable(conn, "APPSTAT", "SELECT VAL, VAL, VAL FROM APPSTAT", ref values, ref descriptions));
-        Assert.Equal(0, WSLovFuncs.InitializeLovTable(conn, "NOSUCHTABLE", "SELECT VAL FROM NOSUCHTABLE", ref values, ref descriptions));
+        Assert.Equal(-1, WSLovFuncs.InitializeLovTable(conn, "NOSUCHTABLE", "SELECT VAL FROM NOSUCHTABLE", ref values, ref descriptions));
+        WSLovClasses.cAppStat appStat = new WSLovClasses.cAppStat();
+        Db.Exec("ALTER TABLE APPSTAT RENAME TO APPSTAT_OFF");
+        Assert.Equal(0, appStat.Length);
+        Db.Exec("ALTER TABLE APPSTAT_OFF RENAME TO APPSTAT");
+        Assert.Equal(2, appStat.Length);
 
         Stubs.LoginAs(null);
         Assert.Equal(0, lov.AppStat.Length);
@@ -442,5 +463,12 @@ public class WSTablesTests : DataTestBase
         Assert.Equal("VCONTACTS_PUB", WSTables.TableName(WSInst.INST_CONTACTS));
         Stubs.LoginAs("JSMITH");
         Assert.Equal("VCONTACTS_PVS", WSTables.TableName(WSInst.INST_CONTACTS));
+
+        Stubs.LoginAs("BOSS");
+        WSLoginInfo boss = new WSLoginInfo();
+        Db.Exec("ALTER TABLE USERS RENAME TO USERS_OFF");
+        Assert.False(boss.IsSupervisor);
+        Db.Exec("ALTER TABLE USERS_OFF RENAME TO USERS");
+        Assert.True(boss.IsSupervisor);
     }
 }

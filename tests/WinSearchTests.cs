@@ -1,4 +1,5 @@
 using System;
+using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
 using Microsoft.Office.Interop.Word;
@@ -110,6 +111,9 @@ public class WSLoginInfoTests
             Assert.Equal(login.ToString(), ((WSLoginInfo)login.Clone()).ToString());
             Assert.False(login.IsSysAdmin);
             Assert.True(login.GetOrPerformWSLogin(false));
+
+            Stubs.Set("WS_LOGIN", Stubs.Server + ";WinSearch;JSMITH;'secret'");
+            Assert.Equal("'secret'", new SqlConnectionStringBuilder(new WSLoginInfo().ToString()).Password);
         }
         finally { Stubs.Set("WS_LOGIN", null); }
     }

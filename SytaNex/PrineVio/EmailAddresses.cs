@@ -56,14 +56,14 @@ namespace PrineVio
 					"EmailAddress: {7}, " +
 					"Description: {8}, ",
 					email.ID.ToString(),
-					email.WSRID.ToString(),
+					email.WSRID,
 					email.ReplicID.ToString(),
-					email.EntityType.ToString(),
+					email.EntityType,
 					email.EmailType.ToString(),
 					email.BulkEmailRestrict.ToString(),
 					email.IsExcluded.ToString(),
-					email.EmailAddress.ToString(),
-					email.Description.ToString());
+					email.EmailAddress,
+					email.Description);
 				result = msg.ToString();
 			}
 			catch ( Exception ex )
@@ -241,6 +241,7 @@ namespace PrineVio
 			try
 			{
 				duplicateCount = EmailAddressExists(connString, email.ID.ToString(), email.EntityType, email.EmailAddress);
+				if ( duplicateCount < 0 ) return (int) ErrorCode.GENERIC_SERVER_SIDE_FAILURE;
 				if ( duplicateCount != 0 )
 				{
 					// duplicate email address not inserted 
@@ -346,6 +347,7 @@ namespace PrineVio
 			try
 			{
 				duplicateCount = EmailAddressExists(connString, email.ID.ToString(), email.EntityType, email.EmailAddress);
+				if ( duplicateCount < 0 ) return (int) ErrorCode.GENERIC_SERVER_SIDE_FAILURE;
 				if ( duplicateCount != 0 )
 				{
 					if ( email.ReplicID == duplicateCount )

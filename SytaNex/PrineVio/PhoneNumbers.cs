@@ -225,7 +225,7 @@ namespace PrineVio
 						if(_PrefixFromLeft)
 							TSB_Phone.AppendFormat("{0}{1}{2}", LocalNumber.Substring(0, _PrefixLen), _LocNumPuncChars, LocalNumber.Substring(_PrefixLen));
 						else
-							TSB_Phone.AppendFormat("{0}{1}{2}", LocalNumber.Substring(0, LocalNumber.Length - _PrefixLen), _LocNumPuncChars, LocalNumber.Substring(3));
+							TSB_Phone.AppendFormat("{0}{1}{2}", LocalNumber.Substring(0, LocalNumber.Length - _PrefixLen), _LocNumPuncChars, LocalNumber.Substring(LocalNumber.Length - _PrefixLen));
 					}
 					else
 						TSB_Phone.Append(LocalNumber);
@@ -526,8 +526,11 @@ namespace PrineVio
 					case 0:
 						break;
 
+					case -1:
+						return -1;
+
 					default:
-						Parse(ref pnum);
+						Format(ref pnum);
 						WSErrLog.WriteMsgToLogFile("Duplicate phone number not inserted for " + WSEntityTypes.EntityTypeToLabel(pnum.EntityType) +
 							" ID: " + pnum.ID.ToString() + ";  Phone: " + pnum.PhoneNumber + "; Desc:" + pnum.Description + "; Type: " +
 							PhoneNumberTypes.PhoneNumberTypeToLabel(pnum.NumberType));

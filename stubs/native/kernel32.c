@@ -32,11 +32,11 @@ EXPORT unsigned int GlobalAddAtomA(const char *text)
 }
 
 /* 0 when the atom is released, the atom itself when it names none */
-EXPORT int GlobalDeleteAtom(long long atom)
+EXPORT unsigned short GlobalDeleteAtom(unsigned short atom)
 {
-    long long i = atom - FIRST_ATOM;
+    int i = atom - FIRST_ATOM;
     if (i < 0 || i >= MAX_ATOMS || !atoms[i].refs)
-        return (int)atom;
+        return atom;
     atoms[i].refs--;
     return 0;
 }
@@ -117,7 +117,7 @@ static void append(char **text, size_t *len, const char *s)
     *len += n;
 }
 
-EXPORT long long WritePrivateProfileString(const char *section, const char *key, const char *value, const char *path)
+EXPORT int WritePrivateProfileString(const char *section, const char *key, const char *value, const char *path)
 {
     char line[4096], copy[4096], entry[4096], *text = NULL;
     size_t len = 0;
