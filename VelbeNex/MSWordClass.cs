@@ -8,6 +8,7 @@ namespace DallaZa
     {
         public void PasteLogo(ref Application AppObject, string sLogo, int nHorizontalPos, int nVerticalPos, double dbAdjustX, double dbAdjustY, bool bDiffFirstPage)
         {
+            Shape wdShape0 = null;
             try
             {
                 int LegacyView = 0;
@@ -25,7 +26,7 @@ namespace DallaZa
 
                 object oMissing = Missing.Value;
 
-                Shape wdShape0 = AppObject.ActiveDocument.Shapes.AddPicture(sLogo, ref oMissing, ref oMissing, ref oMissing, ref oMissing, ref oMissing, ref oMissing, ref oMissing);
+                wdShape0 = AppObject.ActiveDocument.Shapes.AddPicture(sLogo, ref oMissing, ref oMissing, ref oMissing, ref oMissing, ref oMissing, ref oMissing, ref oMissing);
                 wdShape0.Visible = Microsoft.Office.Core.MsoTriState.msoFalse;
                 int nPictureWidth = (int)Math.Round(wdShape0.Width);
                 int nPictureHeight = (int)Math.Round(wdShape0.Height);
@@ -177,6 +178,10 @@ namespace DallaZa
             catch (Exception ex)
             {
                 Microsoft.VisualBasic.Interaction.MsgBox(ex.Message, Microsoft.VisualBasic.MsgBoxStyle.OkOnly, null);
+                if (wdShape0 != null)
+                    wdShape0.Delete();
+                AppObject.ActiveWindow.View.SeekView = WdSeekView.wdSeekMainDocument;
+                throw;
             }
         }
 
