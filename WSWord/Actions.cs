@@ -231,13 +231,14 @@ namespace WSWord
                                     logoData.nHorizAdjust,
                                     logoData.nVertAdjust,
                                     bDiffFirstPage);
-
-             
-                curApp.StatusBar = "";
             }
             catch (Exception exc)
             {
                 WSErrLog.ExceptionHandler(exc);
+            }
+            finally
+            {
+                ((Application)cmb.Application).StatusBar = "";
             }
         }
 
@@ -269,36 +270,41 @@ namespace WSWord
                 frmLogoSelect.ShowDialog();
 
                 imageText = frmLogoSelect.GetImageText();
+                frmLogoSelect.Dispose();
                 if (imageText[0] == null)
                     return;
 
-                Actions.GetLogoProperties(imageText, ref logoData);
+                if (!Actions.GetLogoProperties(imageText, ref logoData))
+                    return;
 
                 FormLogoPosition frmLogoPosition;
                 if (logoData.nShowPositionDlg == 1)
                 {
                     frmLogoPosition = new FormLogoPosition(ref logoData);
                     DialogResult res = frmLogoPosition.ShowDialog();
+                    frmLogoPosition.Dispose();
                     if (res == DialogResult.Cancel)
                         return;
                     frmLogoPosition.GetLogoPosition(ref logoData);
                 }
 
                 string fileName = null;
-                Actions.WriteImageToDisk(imageText, ref fileName);
+                if (!Actions.WriteImageToDisk(imageText, ref fileName))
+                    return;
 
                 if (logoData.nFirstPageOnly == 1)
                     bDiffFirstPage = true;
                 else
                     bDiffFirstPage = false;
 
-                Actions.AddLogoToDocument(cmb.Application,
+                if (!Actions.AddLogoToDocument(cmb.Application,
                                     fileName,
                                     logoData.nLocX,
                                     logoData.nLocY,
                                     logoData.nHorizAdjust,
                                     logoData.nVertAdjust,
-                                    bDiffFirstPage);
+                                    bDiffFirstPage))
+                    return;
 
                 SqlCommand sqlQuery = new SqlCommand("SELECT LOGO_REPLICID FROM DFLTLASTLOGO WHERE STAFF_REP = @user",
                                 Actions.connMain);
@@ -309,6 +315,7 @@ namespace WSWord
                 param.SqlDbType = SqlDbType.VarChar;
                 param.Value = Actions.cLoginInfo.UserName;
                 sqlQuery.Parameters.Add(param);
+                Actions.connMain.Open();
                 SqlDataReader rsTemp = sqlQuery.ExecuteReader(CommandBehavior.SingleResult);
 
                 bool bInsert = true;
@@ -329,12 +336,16 @@ namespace WSWord
 			   }
 
                 sqlQuery.ExecuteNonQuery();			    
-
-                curApp.StatusBar = "";
             }
             catch (Exception exc)
             {
                 WSErrLog.ExceptionHandler(exc);
+            }
+            finally
+            {
+                ((Application)cmb.Application).StatusBar = "";
+                if (connMain != null)
+                    connMain.Close();
             }
         }
 
@@ -411,6 +422,8 @@ namespace WSWord
                         cLogoData.nReplicID = (int)dVal;
 
                     }
+                    else
+                        return false;
 
                     rsTemp.Close();
 
@@ -421,6 +434,11 @@ namespace WSWord
             catch (Exception exc)
             {
                 WSErrLog.ExceptionHandler(exc);
+                return false;
+            }
+            finally
+            {
+                connMain.Close();
             }
 
             return true;
@@ -501,6 +519,10 @@ namespace WSWord
             {
                 WSErrLog.ExceptionHandler(exc);
             }
+            finally
+            {
+                connMain.Close();
+            }
 
             return bRet;
         }
@@ -570,6 +592,10 @@ namespace WSWord
             {
                 WSErrLog.ExceptionHandler(exc);
             }
+            finally
+            {
+                connMain.Close();
+            }
 
             return bRet;
         }
@@ -588,6 +614,7 @@ namespace WSWord
             catch (Exception exc)
             {
                 WSErrLog.ExceptionHandler(exc);
+                return false;
             }
 
             return true;

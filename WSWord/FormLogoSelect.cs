@@ -92,7 +92,7 @@ namespace WSWord
 			// 
 			// pbOK
 			// 
-			this.pbOK.DialogResult = System.Windows.Forms.DialogResult.OK;
+			this.pbOK.DialogResult = System.Windows.Forms.DialogResult.None;
 			this.pbOK.FlatStyle = System.Windows.Forms.FlatStyle.System;
 			this.pbOK.Location = new System.Drawing.Point(136, 280);
 			this.pbOK.Name = "pbOK";
@@ -240,6 +240,10 @@ namespace WSWord
 			catch (Exception ex)
 			{
 				SytaNex.WSErrLog.ExceptionHandler(ex);
+			}
+			finally
+			{
+				connMain.Close();
 			}
 		}
 

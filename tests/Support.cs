@@ -72,12 +72,15 @@ static class Db
     }
 }
 
-// Answers the dialogs an action opens, in order, and tells what each showed.
+// Answers the dialogs an action opens, in order, and tells what each showed; Answered holds the last action's dialogs.
 static class Dialogs
 {
+    public static List<Form> Answered;
+
     public static List<string> Answer(Action action, params Action<Form>[] handlers)
     {
         List<string> shown = new List<string>();
+        Answered = new List<Form>();
         Queue<Action<Form>> queue = new Queue<Action<Form>>(handlers);
         Form last = null;
         Timer timer = new Timer { Interval = 50 };
@@ -88,6 +91,7 @@ static class Dialogs
             if (top == null || top == last || queue.Count == 0)
                 return;
             last = top;
+            Answered.Add(top);
             FieldInfo text = top.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
             shown.Add(top.Text + (text == null ? "" : ": " + text.GetValue(top)));
             Action<Form> handler = queue.Dequeue();

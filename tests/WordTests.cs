@@ -219,6 +219,8 @@ public class LogoTests : IDisposable
         // centred at the top: (612 - 144) / 2 - 72 = 162, first page only
         Assert.Equal("162,0,144,72 first page", Logos.Header(host.Word));
         Assert.Equal(1m, Db.Scalar("SELECT LOGO_REPLICID FROM DFLTLASTLOGO WHERE STAFF_REP = 'JSMITH'"));
+        Assert.Equal(ConnectionState.Closed, FormLogoSelect.connMain.State);
+        Assert.Equal(ConnectionState.Closed, Actions.connMain.State);
         Assert.True(File.Exists(Path.Combine(Path.GetTempPath(), "Image.png")));
         Assert.Equal("", host.Word.StatusBar);
 
@@ -235,9 +237,18 @@ public class LogoTests : IDisposable
     {
         WordHost host = WordHostTests.Start();
         List<string> listed = new List<string>();
-        Assert.Equal(new[] { "Select Logo", "WinSearch: Select a logo before continuing." }, Dialogs.Answer(() => host.Click("Select Logo"),
-            Dialogs.Click("OK"), Dialogs.Click("OK")));
+        Assert.Equal(new[] { "Select Logo", "WinSearch: Select a logo before continuing.", "Select Logo" }, Dialogs.Answer(() => host.Click("Select Logo"),
+            Dialogs.Click("OK"), Dialogs.Click("OK"), Dialogs.Click("Cancel")));
+        Assert.Equal("", host.Word.StatusBar);
         Dialogs.Answer(() => host.Click("Select Logo"), Logos.Choose("JSMITH", "Small", listed), Logos.Position("Right", "Bottom", "Cancel"));
+        Assert.All(Dialogs.Answered, f => Assert.True(f.IsDisposed));
+
+        // a logo with no picture, and one whose picture Word cannot read
+        Db.Exec("UPDATE DFLTLOGOS SET IMAGE = NULL WHERE REPLICID = 1");
+        SqlHelper.ExecuteNonQuery(Db.Conn, CommandType.Text, "UPDATE DFLTLOGOS SET IMAGE = @image WHERE REPLICID = 3", new SqlParameter("@image", new byte[] { 1 }));
+        Assert.Equal(new[] { "Select Logo" }, Dialogs.Answer(() => host.Click("Select Logo"), Logos.Choose("JSMITH", "Letterhead", listed), Dialogs.Click("OK")));
+        Assert.Equal(2, Dialogs.Answer(() => host.Click("Select Logo"), Logos.Choose("ADAMS", "Corporate", listed), Dialogs.Click("OK")).Count);
+        Assert.Equal(WdSeekView.wdSeekMainDocument, host.Word.ActiveWindow.View.SeekView);
         Assert.Contains("WSWord.RunLogoWizard", Stubs.Calls(() => Dialogs.Answer(() => host.Click("Select Logo"), Dialogs.Click("Setup..."))));
         Assert.Equal("", Logos.Header(host.Word));
         Assert.Equal(0, Db.Scalar("SELECT COUNT(*) FROM DFLTLASTLOGO"));
@@ -257,6 +268,7 @@ public class LogoTests : IDisposable
         Assert.Empty(Dialogs.Answer(() => host.Click("Paste Last Logo"), Dialogs.Click("Cancel")));
         // another rep's public logo at the right bottom: 468 - 144 = 324, 720 - 72 = 648
         Assert.Equal("324,648,144,72", Logos.Header(host.Word));
+        Assert.Equal(ConnectionState.Closed, Actions.connMain.State);
     }
 }
 
